@@ -1,0 +1,267 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace RenreVio.Controls.ListBoxes
+{
+	/// <summary>
+	/// Checked list drawn row by row in alternating colours. Arrow keys and the mouse wheel move
+	/// the selection one row, and the off-top and off-bottom events are raised at the ends.
+	/// </summary>
+	public class CKT_ColouredCheckedListBox : System.Windows.Forms.CheckedListBox
+	{
+        #region Scrolling
+
+        private const int SB_LINEUP = 0;
+        private const int SB_LINELEFT = 0;
+        private const int SB_LINEDOWN = 1;
+        private const int WM_ERASEBKGND = 0x0014;
+        private const int WM_MOUSEWHEEL = 0x020A;
+        private const int WM_VSCROLL = 0x115;
+        private const int WM_KEYDOWN = 0x0100;
+        #endregion
+
+        public event ColouredListBox_OffBottomOfList OnColouredListBox_OffBottomOfList;
+        public event ColouredListBox_OffTopOfList OnColouredListBox_OffTopOfList;
+
+        private System.ComponentModel.Container components = null;
+        private Color m_OddColour = Color.Ivory;
+        private Color m_EvenColour = Color.LightSeaGreen;
+        private Color m_SelectedColour = Color.DarkBlue;
+        /// <summary>
+        /// While this is true, background erase messages are swallowed, because every row paints
+        /// its own full-width background.
+        /// </summary>
+        private bool m_BlockEraseBackGnd = true;
+
+        public CKT_ColouredCheckedListBox()
+		{
+			InitializeComponent();
+			// Owner drawing makes the control call OnDrawItem and OnMeasureItem.
+			this.DrawMode = DrawMode.OwnerDrawVariable;
+            CheckOnClick = true;
+        }
+
+        protected override void Dispose( bool disposing )
+		{
+			if( disposing && (components != null) )
+			{
+				components.Dispose();
+			}
+			base.Dispose( disposing );
+			GC.SuppressFinalize(this);
+		}
+
+		public Color OddColour
+		{
+			set	{ m_OddColour = value; }
+			get {return m_OddColour;}
+		}
+
+		public Color EvenColour
+		{
+			set	{ m_EvenColour = value; }
+			get {return m_EvenColour;}
+		}
+		public Color SelectedColour
+		{
+			set	{ m_SelectedColour = value; }
+			get {return m_SelectedColour;}
+  		}
+
+	#region Component Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			components = new System.ComponentModel.Container();
+		}
+		#endregion
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (ListBox.NoMatches != e.Index)
+            {
+                Rectangle TextPosition = e.Bounds;
+                // Leaves room for the 14-pixel check box drawn from X+2, so the text starts at
+                // X+16.
+                TextPosition.X += 16;
+                TextPosition.Width -= 16;
+                if (DrawItemState.Selected == (e.State & DrawItemState.Selected))
+                {
+                    using ( Brush brush = new SolidBrush(m_SelectedColour) )
+                    {
+                        // Filled from X 0 across the whole control width, not just the item
+                        // bounds.
+                        e.Graphics.FillRectangle(brush, 0, e.Bounds.Top, Width, e.Bounds.Height);
+                    }
+
+                    e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12),new SolidBrush(Color.WhiteSmoke), (RectangleF)TextPosition);
+                }
+                else
+                {
+                    int RemainderOfContainingDivide;
+                    // Parity is zero-based: indices 0, 2, 4 use OddColour and 1, 3, 5 use
+                    // EvenColour.
+                    int Quotient = Math.DivRem(e.Index, 2, out RemainderOfContainingDivide);
+
+                    if (0 == RemainderOfContainingDivide)
+                    {
+                        Brush brush = new SolidBrush(m_OddColour);
+                        try
+                        {
+                            e.Graphics.FillRectangle(brush, 0, e.Bounds.Top, Width, e.Bounds.Height);
+                        }
+                        finally
+                        {
+                            if (null != brush)
+                                brush.Dispose();
+                        }
+                        e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12),new SolidBrush(ForeColor), (RectangleF)TextPosition);
+                    }
+                    else
+                    {
+                        Brush brush = new SolidBrush(m_EvenColour);
+                        try
+                        {
+                            e.Graphics.FillRectangle(brush, 0, e.Bounds.Top, Width, e.Bounds.Height);
+                        }
+                        finally
+                        {
+                            if (null != brush)
+                                brush.Dispose();
+                        }
+                        e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12), new SolidBrush(ForeColor), (RectangleF)TextPosition);
+                    }
+                }
+
+                {
+                    // Drawn after the row background so the box stays on top in every state.
+                    Rectangle bounds = new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 2, 14, 14);
+                    e.Graphics.FillRectangle(Brushes.White, bounds);
+                    e.Graphics.DrawRectangle(Pens.Black, bounds);
+
+                    if (CheckedIndices.Contains(e.Index))
+                    {
+                        // Inset by one pixel so the check mark sits inside the border.
+                        bounds.X += 1;
+                        bounds.Y += 1;
+                        bounds.Width -= 1;
+                        bounds.Height -= 1;
+                        ControlPaint.DrawMenuGlyph(e.Graphics, bounds, MenuGlyph.Checkmark);
+                    }
+                }
+            }
+        }
+
+        protected override void OnMeasureItem(MeasureItemEventArgs e)
+        {
+            // Every row gets the same height.
+            e.ItemHeight = ItemHeight;
+        }
+
+        /// <summary>
+        /// Splits a message parameter into signed low and high 16-bit words; offsets 0 and 2 give
+        /// that order on little-endian machines. For WM_MOUSEWHEEL the high word is the wheel
+        /// delta, so 0x00780000 gives X 0 and Y 120.
+        /// </summary>
+        void GetXY(IntPtr Param, out int X, out int Y)
+        {
+            int value = unchecked((int)Param.ToInt64());
+            byte[] bytes = BitConverter.GetBytes(value);
+            X = BitConverter.ToInt16(bytes, 0); ;
+            Y = BitConverter.ToInt16(bytes, 2);
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            switch (m.Msg)
+            {
+                case WM_ERASEBKGND: if (m_BlockEraseBackGnd) return; break;
+                case WM_MOUSEWHEEL:
+                    int X;
+                    int Y;
+                    GetXY(m.WParam, out X, out Y);
+                    // A positive delta (wheel turned away from the user) moves up. With no
+                    // selection (-1), moving up does nothing.
+                    if (0 < Y)
+                    {
+                        if (SelectedIndex == 0)
+                        {
+                            if (OnColouredListBox_OffTopOfList != null)
+                                OnColouredListBox_OffTopOfList();
+                        }
+                        else if (0 < SelectedIndex) SelectedIndex -= 1;
+                    }
+                    else
+                    {
+                        if (Items.Count - 1 > SelectedIndex) SelectedIndex += 1;
+                        else
+                        {
+                            // Also reached on an empty list, where this sets -1 and still raises
+                            // OffBottomOfList.
+                            SelectedIndex = Items.Count - 1;
+                            if (OnColouredListBox_OffBottomOfList != null)
+                                OnColouredListBox_OffBottomOfList();
+                        }
+                    }
+                    // The wheel message is consumed so the base control never scrolls as well.
+                    return;
+            }
+            base.WndProc(ref m);
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            // Exact match only, so keys held with Shift, Ctrl or Alt fall through to the base
+            // handling.
+            if (Keys.Up == keyData || Keys.Left == keyData)
+            {
+                if (SelectedIndex == 0)
+                {
+                    if (OnColouredListBox_OffTopOfList != null)
+                        OnColouredListBox_OffTopOfList();
+                }
+                else if (0 < SelectedIndex)
+                    SelectedIndex -= 1;
+                // Returning true stops the base list from moving the selection a second time.
+                return true;
+            }
+            else if (Keys.Down == keyData || Keys.Right == keyData)
+            {
+                if (Items.Count - 1 > SelectedIndex) SelectedIndex += 1;
+                else
+                {
+                    SelectedIndex = Items.Count - 1;
+                    if (OnColouredListBox_OffBottomOfList != null)
+                        OnColouredListBox_OffBottomOfList();
+                }
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
+        /// Checks every item; the selection is not changed.
+        /// </summary>
+        public void SelectAll()
+        {
+            for (int i = 0; i < Items.Count; i++)
+            {
+                SetItemChecked(i, true);
+            }
+            Invalidate();
+        }
+        public void DeSelectAll()
+        {
+            for (int i = 0; i < Items.Count; i++)
+            {
+                SetItemChecked(i, false);
+            }
+            Invalidate();
+        }
+    }
+}
