@@ -34,10 +34,10 @@ namespace KTUpdateConfig
         {
             //See if we have args to process
             //first read config.xml, add the data see if there is an entry for the module already there.
-            System.Text.StringBuilder strDir = new System.Text.StringBuilder(Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf(@"\")));
+            System.Text.StringBuilder strDir = new System.Text.StringBuilder(Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar)));
             // config.xml is read from and written back to the folder holding the executable, not
             // the working directory.
-            strDir.Append(@"\");
+            strDir.Append(Path.DirectorySeparatorChar);
             strDir.Append("config.xml");
             if (File.Exists(strDir.ToString()))
             {
