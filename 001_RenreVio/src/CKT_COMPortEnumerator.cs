@@ -94,7 +94,7 @@ namespace RenreVio
             {
                 // Works on a copy, so removing used ports never shrinks the cached list.
                 arrFreePorts = (ArrayList)m_arrComPortList.Clone();
-                string m_CurrentPort = "COM" + CurrentPort.ToString();
+                string m_CurrentPort = "COM " + CurrentPort.ToString();
                 //for each device open on the active port.
                 //remove any port from the free port list.
                 foreach (CKT_Port CurrentPortwOpenDevices in m_CommsManager.Ports)
@@ -123,12 +123,12 @@ namespace RenreVio
                 ListToPopulate.Items.Add("Not Assigned");
                 ListToPopulate.Items.AddRange(m_arrComPortList.ToArray());
 
-                string m_CurrentPort = "COM" + CurrentPort.ToString();
+                string m_CurrentPort = "COM " + CurrentPort.ToString();
                 //for each device open on the active port.
                 //remove any port from the free port list.
                 foreach (CKT_Port CurrentPortwOpenDevices in m_CommsManager.Ports)
                 {
-                    if (ListToPopulate.Items.Contains(CurrentPortwOpenDevices.CommsSettings) && m_CurrentPort != CurrentPortwOpenDevices.CommsSettings)
+                    if (ListToPopulate.Items.Contains(CurrentPortwOpenDevices.CommsSettings) && m_CurrentPort != CurrentPortwOpenDevices.CommsSettings && "Not Assigned" != CurrentPortwOpenDevices.CommsSettings)
                         ListToPopulate.Items.RemoveAt(ListToPopulate.Items.IndexOf(CurrentPortwOpenDevices.CommsSettings));
                 }
             }
@@ -246,6 +246,11 @@ namespace RenreVio
         int GetPort(int PortNo)
         {
             int iErr = 0;
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // No kernel32 here: COMn is the serial device /dev/ttyS(n-1)
+                return System.IO.File.Exists("/dev/ttyS" + (PortNo - 1).ToString()) ? 1 : 0;
+            }
             try
             {
                 COMMCONFIG cc;

@@ -110,7 +110,7 @@ namespace RenreVio
 					bValid = ((IKT_DevicePortConfiguration)m_Object).ValidPortName;
                 else if (m_Object is IKT_DevicePortConfiguration2)
 					bValid = ((IKT_DevicePortConfiguration2)m_Object).ValidPortName;
-				return true;
+				return bValid;
 			}
 		}
 

@@ -299,6 +299,7 @@ namespace RenreVio
 						{
 							if (xmlFileReader.IsStartElement("EmptyList"))
 							{
+								xmlFileReader.Read();
 								bReturn = true;
 								break;
 							}
@@ -323,7 +324,7 @@ namespace RenreVio
 								if (bReturn)
 								{
 									// Create the item and get information
-									Type typDevice  =Type.GetTypeFromProgID(typeToSave.ClassID);
+									Type typDevice  =CKT_StaticFunctions.GetTypeFromProgID(typeToSave.ClassID);
 									// Devices are created through COM from the ProgID saved with
 									// their type.
 									object objTest =  Activator.CreateInstance(typDevice);

@@ -803,12 +803,12 @@ namespace RenreVio
 		{
 			try
 			{
-				// Worked example: for a document "C:\Docs\Rig.KTG", ind points at the last
-				// backslash, so tempname is "\Rig.KTG". Dropping three characters leaves "\Rig.",
-				// and the backup names become BackupPath + "\Rig.BAK" and BackupPath + "\Rig.TMP".
-				// A name with no backslash leaves both backup names as they were, which is empty
+				// Worked example: for a document "/Docs/Rig.KTG", ind points at the last
+				// separator, so tempname is "/Rig.KTG". Dropping three characters leaves "/Rig.",
+				// and the backup names become BackupPath + "/Rig.BAK" and BackupPath + "/Rig.TMP".
+				// A name with no separator leaves both backup names as they were, which is empty
 				// until a first successful call.
-				int ind = m_sDocumentName.LastIndexOf("\\");
+				int ind = m_sDocumentName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 
 				if (ind >= 0)
 				{

@@ -1,9 +1,8 @@
-using Interop.RenreVioCommsLib;
+using RenreVioCommsLib;
 
 namespace RenreVio
 {
 	public delegate void			LevelChanged( int Level );
-	public delegate void			ClipChanged( bool Clip );
 
 	/// <summary>
 	/// Holds the monitored level and clip state and raises events when they change.

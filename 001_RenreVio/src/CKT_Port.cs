@@ -583,7 +583,7 @@ namespace RenreVio
                     {
                         // Returns null for an unregistered ProgID. In that case m_CommsDevice
                         // stays null.
-                        ProgIDType = System.Type.GetTypeFromProgID(ProgID) ;
+                        ProgIDType = CKT_StaticFunctions.GetTypeFromProgID(ProgID) ;
                         if ( null != ProgIDType )
                         {
                             CommsObject =  System.Activator.CreateInstance(ProgIDType);
@@ -1014,7 +1014,7 @@ namespace RenreVio
             bool bSuccess = false;
             try
             {
-                System.Type 	ProgIDType  = System.Type.GetTypeFromProgID(ProgID) ;
+                System.Type 	ProgIDType  = CKT_StaticFunctions.GetTypeFromProgID(ProgID) ;
                 if ( null != ProgIDType )
                 {
                     object CommsObject =  System.Activator.CreateInstance(ProgIDType);

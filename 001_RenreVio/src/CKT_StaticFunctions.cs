@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Threading;
 
@@ -147,6 +151,85 @@ namespace RenreVio
 			cursor = null;
 		} 
 
+
+		/// <summary>
+		/// Finds the class that a ProgID names. Uses the COM class registry where the runtime has
+		/// one, and otherwise the class whose ProgId attribute or full name matches, among the
+		/// loaded assemblies and then the assemblies in the application's folder.
+		/// </summary>
+		/// <param name="ProgID">ProgID or full class name</param>
+		/// <returns>the class, or null when none matches</returns>
+		static public Type GetTypeFromProgID(string ProgID)
+		{
+			try
+			{
+				Type comType = Type.GetTypeFromProgID(ProgID);
+				if (null != comType)
+				{
+					return comType;
+				}
+			}
+			catch (NotImplementedException)
+			{
+				// No COM class registry on this runtime
+			}
+
+			ArrayList assemblies = new ArrayList(AppDomain.CurrentDomain.GetAssemblies());
+			Type found = FindProgID(assemblies, ProgID);
+			if (null == found)
+			{
+				assemblies.Clear();
+				string[] files = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory);
+				foreach (string file in files)
+				{
+					if (file.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) || file.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
+					{
+						try
+						{
+							assemblies.Add(Assembly.LoadFrom(file));
+						}
+						catch (Exception)
+						{
+							// Not a managed assembly
+						}
+					}
+				}
+				found = FindProgID(assemblies, ProgID);
+			}
+			return found;
+		}
+
+		/// <summary>
+		/// The class among these assemblies whose ProgId attribute or full name is ProgID.
+		/// </summary>
+		static private Type FindProgID(ArrayList assemblies, string ProgID)
+		{
+			foreach (Assembly assembly in assemblies)
+			{
+				Type[] types;
+				try
+				{
+					types = assembly.GetTypes();
+				}
+				catch (ReflectionTypeLoadException ex)
+				{
+					types = ex.Types;
+				}
+				foreach (Type type in types)
+				{
+					if (null == type)
+					{
+						continue;
+					}
+					ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+					if ((null != progId && progId.Value == ProgID) || type.FullName == ProgID)
+					{
+						return type;
+					}
+				}
+			}
+			return null;
+		}
 
 		/// <summary>
 		/// hidden default constructor

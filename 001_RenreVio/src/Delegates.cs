@@ -15,5 +15,11 @@ namespace RenreVio
 	public delegate void ApplicationLoadComplete();
 	public delegate void ApplicationWindowStateChange(FormWindowState newState); 
 	public delegate void DocumentClose(IKT_Document ClosingForm);
+	public delegate void SetAllDevicesOffline();
+	public delegate void RecentFileCountChanged();
+	public delegate void OKPressed();
+	public delegate void PageLoad();
+	public delegate void MessageReceivedCallBack();
+	public delegate void MessageErrorCallBack();
 	#endregion
 }
