@@ -11,7 +11,7 @@ using RenveNia.CommsManager;
 
 namespace RenveNia
 {
-    public class CKT_CommsManager : CKT_ConfigPageBase, IKT_CommsManager2
+    public class CKT_CommsManager : CKT_ConfigPageBase, IKT_CommsManager2, IKT_CommsManagerSetUp2, IKT_CommsManager_Events, IKT_CommsManagerPort, IKT_CommsManagerSerialValidation, IKT_CommsManagerEthernetValidation
     {
         #region Private Vars
 

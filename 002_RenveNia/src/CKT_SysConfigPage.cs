@@ -13,7 +13,6 @@ namespace RenveNia
 	/// Summary description for CKT_SysConfig.
 	/// </summary>
 	public class CKT_SysConfigPage : RenreVio.CKT_ConfigPageBase,
-		                             RenreVio.IKT_SystemConfig,
 		                             RenreVio.IKT_SystemConfig_Events
 	{
 		private string m_strFilePath;

@@ -9,7 +9,6 @@ using RenreVio;
 namespace RenveNia
 {
 
-    public delegate void NewDocSelected();
 
     [Serializable ]
     public class CKT_RecentFileList
