@@ -262,7 +262,6 @@ namespace RenveNia
             // The executable is assumed to be named after ApplicationName and to sit in
             // ApplicationDirectory; GetVersionInfo throws FileNotFoundException if that file is
             // missing.
-            sb.Append("\\");
             sb.Append(m_appTheApp.ApplicationName);
             sb.Append(".exe");
 
@@ -311,8 +310,7 @@ namespace RenveNia
             //Construct the  path and file name for the RenreVio icompliant Dll.
             StringBuilder sbKITS = new StringBuilder(m_appTheApp.ApplicationDirectory);
             // The shared library is looked for by fixed name next to the executable.
-            sbKITS.Append("\\");
-            sbKITS.Append("RenreVio.DLL");
+            sbKITS.Append("RenreVio.dll");
 
             //Get the Version information for the KIT blah.
             FileVersionInfo myColutionX = FileVersionInfo.GetVersionInfo(sbKITS.ToString());

@@ -202,8 +202,8 @@ namespace RenveNia
 			{
 				// Adds a trailing separator so that a Tag of "C:" is read as the drive root "C:\"
 				// and not as a relative path.
-				if(pathString.Substring(pathString.Length - 1) != "\\")
-					pathString += "\\";
+				if(pathString.Substring(pathString.Length - 1) != System.IO.Path.DirectorySeparatorChar.ToString())
+					pathString += System.IO.Path.DirectorySeparatorChar.ToString();
 				try
 				{
 
@@ -213,7 +213,7 @@ namespace RenveNia
 						myNode = new TreeNode();
 						// The node text is the last path segment, which is the name the OK handler
 						// joins back into a path.
-						myNode.Text = sDirectory.Substring(sDirectory.LastIndexOf("\\") + 1);
+						myNode.Text = sDirectory.Substring(sDirectory.LastIndexOf(System.IO.Path.DirectorySeparatorChar.ToString()) + 1);
 						myNode.Tag = sDirectory;
 						myNode.ImageIndex =3;
 						myNode.SelectedImageIndex=2;
@@ -271,7 +271,7 @@ namespace RenveNia
 				while(tnNode != m_RootNode)
 				{
 				
-					alDirStack.Add("\\");
+					alDirStack.Add(System.IO.Path.DirectorySeparatorChar.ToString());
 					alDirStack.Add(tnNode.Text);
 					tnNode = tnNode.Parent;
 					
@@ -314,7 +314,7 @@ namespace RenveNia
 		private void CKT_DirExplorer_Load(object sender, System.EventArgs e)
 		{
 			//Clean up directory path
-			char[] cRemovalCharacter={(char)'\\'};
+			char[] cRemovalCharacter={System.IO.Path.DirectorySeparatorChar};
 
 			// Example: "C:\Data\" is trimmed to "C:\Data" and split into "C:" and "Data", which
 			// are matched against node texts without regard to case.
@@ -322,7 +322,7 @@ namespace RenveNia
 
 
 			string[] saRemoveBody = new String[100];
-			saRemoveBody = sDirectory.Split((char)'\\');
+			saRemoveBody = sDirectory.Split(System.IO.Path.DirectorySeparatorChar);
 
 			long lCount = saRemoveBody.Length;
 
