@@ -69,5 +69,40 @@ namespace Tests
 			}
 			Assert.Contains(file, File.ReadAllText(m_Config));
 		}
+			static object Field(object owner, string name)
+		{
+			return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+		}
+
+		static void Click(Form form, string text)
+		{
+			foreach (Control control in form.Controls)
+			{
+				if (control is Button && control.Text.Replace("&", "") == text)
+				{
+					((Button)control).PerformClick();
+				}
+			}
+		}
+
+		[Fact]
+		public void GeneralSettingsAreWrittenOnOkAndDroppedOnCancel()
+		{
+			using (new MessageBoxes())
+			{
+				CKT_Application app = new CKT_Application();
+				CKT_SystemConfiguration config = (CKT_SystemConfiguration)app.SystemConfig;
+				config.Show();
+				TextBox filePath = (TextBox)Field(Field(config, "m_GeneralSettings"), "tbFilePath");
+				filePath.Text = "/cancelled";
+				Click(config, "Cancel");
+				Assert.DoesNotContain("/cancelled", File.ReadAllText(m_Config));
+				filePath.Text = m_Dir;
+				Click(config, "OK");
+				Assert.Equal(m_Dir, app.SystemConfig.FilePath);
+				Assert.Contains("<FilePath>" + m_Dir + "</FilePath>", File.ReadAllText(m_Config));
+				app.Close();
+			}
+		}
 	}
 }
