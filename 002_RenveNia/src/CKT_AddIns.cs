@@ -89,7 +89,7 @@ namespace RenveNia
 								string sCompClass = Row[m_sAddInDeviceClass].ToString();
 								
 								//Create the Type name.
-								Type TheType = System.Type.GetTypeFromProgID(sCompClass);
+								Type TheType = CKT_StaticFunctions.GetTypeFromProgID(sCompClass);
 								//Check it is not null
 								if(null != TheType)
 								{

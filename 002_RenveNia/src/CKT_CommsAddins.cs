@@ -88,7 +88,7 @@ namespace RenveNia
 									// A ProgID with no registered COM class gives null here, not
 									// an exception, so it is reported through the else branch and
 									// makes the result false.
-									CommsAddinType = System.Type.GetTypeFromProgID(sClass);
+									CommsAddinType = RenreVio.CKT_StaticFunctions.GetTypeFromProgID(sClass);
 									if( null != CommsAddinType)
 									{
 										object obj = System.Activator.CreateInstance(CommsAddinType);

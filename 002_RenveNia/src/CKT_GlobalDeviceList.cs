@@ -158,7 +158,7 @@ namespace RenveNia
 			{
 				// The ClassID is resolved as a COM ProgID; an unregistered ID yields null and is
 				// logged as a warning, not thrown.
-				Type myAssemblyType = Type.GetTypeFromProgID(DeviceType.ClassID);
+				Type myAssemblyType = CKT_StaticFunctions.GetTypeFromProgID(DeviceType.ClassID);
 
 				if(myAssemblyType != null)
 				{
@@ -308,7 +308,7 @@ namespace RenveNia
 					if(DeviceTypeName == curDeviceType.DeviceTypeName)
 					{
 						//Now create the device.
-						Type myAssemblyType = Type.GetTypeFromProgID(curDeviceType.ClassID);
+						Type myAssemblyType = CKT_StaticFunctions.GetTypeFromProgID(curDeviceType.ClassID);
 						object myInstance = Activator.CreateInstance(myAssemblyType);
 
 						break;
