@@ -40,23 +40,19 @@ namespace Tests
 	/// <summary>
 	/// The library's documents and device lists, hosted by the program's main window.
 	/// </summary>
-	public class DocumentTests
+	public class DocumentTests : ProgramTest
 	{
 		[Fact]
 		public void DocumentWithDevicesRoundTripsAndKeepsItsLimits()
 		{
-			string file = Path.Combine(Path.GetTempPath(), "dev" + Guid.NewGuid().ToString("N") + ".KTG");
+			string file = Path.Combine(m_Dir, "Devices.KTG");
 			using (new MessageBoxes())
 			{
 				CKT_Application app = new CKT_Application();
 				app.GlobalDeviceList.AddDeviceType(new TestDevice().DeviceType);
-				MenuItem addDevice;
-				app.GetMenuItem(KT_AppMenuItem.ID_TOOLS_ADD_DEVICE, out addDevice);
-				MenuItem addTestDevice = addDevice.MenuItems[0];
+				MenuItem addTestDevice = Menu(app, KT_AppMenuItem.ID_TOOLS_ADD_DEVICE).MenuItems[0];
 
-				MenuItem newFile;
-				app.GetMenuItem(KT_AppMenuItem.NewFile, out newFile);
-				newFile.MenuItems[0].PerformClick();
+				Menu(app, KT_AppMenuItem.NewFile).MenuItems[0].PerformClick();
 				IKT_Document document = app.ActiveDocument;
 				TestDevice device = new TestDevice();
 				device.State = "42";
@@ -75,7 +71,6 @@ namespace Tests
 				Assert.Contains("42", File.ReadAllText(file));
 				app.Close();
 			}
-			File.Delete(file);
 		}
 	}
 }

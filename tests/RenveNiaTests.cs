@@ -8,16 +8,16 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The program's jobs, run through its main window as Main starts it, with the config.xml
-	/// that ships beside the exe.
+	/// A test of the program: it puts back the config.xml beside the exe that the program
+	/// rewrites, and removes its temporary folder.
 	/// </summary>
-	public class RenveNiaTests : IDisposable
+	public abstract class ProgramTest : IDisposable
 	{
-		string m_Config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml");
-		string m_SavedConfig;
-		string m_Dir = Path.Combine(Path.GetTempPath(), "rn" + Guid.NewGuid().ToString("N"));
+		protected string m_Config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml");
+		protected string m_SavedConfig;
+		protected string m_Dir = Path.Combine(Path.GetTempPath(), "rn" + Guid.NewGuid().ToString("N"));
 
-		public RenveNiaTests()
+		protected ProgramTest()
 		{
 			m_SavedConfig = File.ReadAllText(m_Config);
 			Directory.CreateDirectory(m_Dir);
@@ -29,13 +29,36 @@ namespace Tests
 			Directory.Delete(m_Dir, true);
 		}
 
-		static MenuItem Menu(CKT_Application app, KT_AppMenuItem id)
+		protected static MenuItem Menu(CKT_Application app, KT_AppMenuItem id)
 		{
 			MenuItem item;
 			Assert.True(app.GetMenuItem(id, out item));
 			return item;
 		}
 
+		protected static object Field(object owner, string name)
+		{
+			return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+		}
+
+		protected static void Click(Form form, string text)
+		{
+			foreach (Control control in form.Controls)
+			{
+				if (control is Button && control.Text.Replace("&", "") == text)
+				{
+					((Button)control).PerformClick();
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The program's jobs, run through its main window as Main starts it, with the config.xml
+	/// that ships beside the exe.
+	/// </summary>
+	public class RenveNiaTests : ProgramTest
+	{
 		[Fact]
 		public void DocumentIsCreatedSavedReopenedAndRemembered()
 		{
@@ -66,22 +89,37 @@ namespace Tests
 				Assert.False(app.ActiveDocument.IsDirty);
 				app.Close();
 				Assert.True(app.IsDisposed);
-			}
-			Assert.Contains(file, File.ReadAllText(m_Config));
-		}
-			static object Field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
-		}
 
-		static void Click(Form form, string text)
+				CKT_Application restarted = new CKT_Application();
+				Assert.Equal(file, Menu(restarted, KT_AppMenuItem.FILE_RECENT).MenuItems[0].Text);
+				restarted.Close();
+			}
+		}
+			[Fact]
+		public void RecentFileListKeepsItsMaximumAndTheCountKeysStep()
 		{
-			foreach (Control control in form.Controls)
+			File.WriteAllText(m_Config, m_SavedConfig.Replace("<MaxRecentFileList>5</MaxRecentFileList>", "<MaxRecentFileList>2</MaxRecentFileList>")
+				.Replace("</Config>", "<RecentFileList><Location>/a.KTG</Location></RecentFileList><RecentFileList><Location>/b.KTG</Location></RecentFileList><RecentFileList><Location>/c.KTG</Location></RecentFileList></Config>"));
+			using (new MessageBoxes())
 			{
-				if (control is Button && control.Text.Replace("&", "") == text)
-				{
-					((Button)control).PerformClick();
-				}
+				CKT_Application app = new CKT_Application();
+				app.UpdateRecentFileList("/new.KTG");
+				System.Windows.Forms.Menu.MenuItemCollection recent = Menu(app, KT_AppMenuItem.FILE_RECENT).MenuItems;
+				Assert.Equal(2, recent.Count);
+				Assert.Equal("/new.KTG", recent[0].Text);
+				Assert.Equal("/a.KTG", recent[1].Text);
+
+				CKT_SystemConfiguration config = (CKT_SystemConfiguration)app.SystemConfig;
+				config.Show();
+				object page = Field(config, "m_GeneralSettings");
+				DomainUpDown count = (DomainUpDown)Field(page, "domRecentFileList");
+				System.Reflection.MethodInfo keyPress = page.GetType().GetMethod("domRecentFileList_KeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				keyPress.Invoke(page, new object[] { count, new KeyPressEventArgs('+') });
+				Assert.Equal("3", count.SelectedItem);
+				keyPress.Invoke(page, new object[] { count, new KeyPressEventArgs('-') });
+				keyPress.Invoke(page, new object[] { count, new KeyPressEventArgs('-') });
+				Assert.Equal("1", count.SelectedItem);
+				app.Close();
 			}
 		}
 

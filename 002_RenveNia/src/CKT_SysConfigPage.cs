@@ -249,15 +249,15 @@ namespace RenveNia
             switch(charPressed)
             {
 				case "+":
-					if( 8 > domRecentFileList.SelectedIndex)
-						domRecentFileList.DownButton();
+					if( 0 < domRecentFileList.SelectedIndex)
+						domRecentFileList.UpButton();
 	                    
 					e.Handled = true;
 					return;
 					
 				case "-":
-					if( 0 < domRecentFileList.SelectedIndex)
-						domRecentFileList.UpButton();
+					if( 8 > domRecentFileList.SelectedIndex)
+						domRecentFileList.DownButton();
 
 					e.Handled = true;
 					return;
@@ -286,7 +286,7 @@ namespace RenveNia
 		private void domRecentFileList_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			if(0 != domRecentFileList.Text.Length && 9 < int.Parse(domRecentFileList.Text))
-				domRecentFileList.SelectedIndex = 8 ;
+				domRecentFileList.SelectedIndex = 0 ;
 			else
 				if(0 == domRecentFileList.Text.Length )
 					domRecentFileList.SelectedIndex = 0 ;

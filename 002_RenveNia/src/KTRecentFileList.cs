@@ -35,12 +35,12 @@ namespace RenveNia
             {
                 m_arrRecentFileList.Remove(FileName);
             }
-            else if( m_MaxFileCount == m_arrRecentFileList.Count )
+            else if( 0 < m_MaxFileCount && m_MaxFileCount <= m_arrRecentFileList.Count )
             {
-                // At capacity and the name is new, so the oldest entry (last index) is dropped
-                // before the insert keeps the count at the maximum; an existing name is instead
-                // moved to the front without dropping anything.
-                m_arrRecentFileList.RemoveAt(m_MaxFileCount-1);
+                // At capacity and the name is new, so the oldest entries (from the last allowed
+                // index) are dropped before the insert keeps the count at the maximum; an existing
+                // name is instead moved to the front without dropping anything.
+                m_arrRecentFileList.RemoveRange(m_MaxFileCount-1, m_arrRecentFileList.Count - m_MaxFileCount + 1);
             }
             m_arrRecentFileList.Insert(0,FileName);
 
