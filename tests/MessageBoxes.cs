@@ -1,17 +1,21 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace Tests
 {
 	/// <summary>
-	/// Answers the message boxes that the code under test shows, and records their text.
+	/// Answers the message boxes that the code under test shows, and records their titles;
+	/// other dialogs are answered by the handler given for their class name.
 	/// </summary>
 	public class MessageBoxes : IDisposable
 	{
-		public System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
+		public List<string> Shown = new List<string>();
+		public Dictionary<string, Action<Form>> Answers = new Dictionary<string, Action<Form>>();
 		DialogResult m_Answer;
 		Timer m_Timer = new Timer();
+		List<Form> m_Answered = new List<Form>();
 
 		public MessageBoxes(DialogResult Answer = DialogResult.OK)
 		{
@@ -27,9 +31,38 @@ namespace Tests
 						form.DialogResult = m_Answer;
 						form.Close();
 					}
+					else if (form.Visible && Answers.ContainsKey(form.GetType().Name) && !m_Answered.Contains(form))
+					{
+						m_Answered.Add(form);
+						Answers[form.GetType().Name](form);
+					}
 				}
 			};
 			m_Timer.Start();
+		}
+
+		/// <summary>The first control of this type on the form, searched in depth.</summary>
+		public static T Find<T>(Control parent, Predicate<T> match = null) where T : Control
+		{
+			foreach (Control control in parent.Controls)
+			{
+				if (control is T && (null == match || match((T)control)))
+				{
+					return (T)control;
+				}
+				T found = Find<T>(control, match);
+				if (null != found)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Clicks the button whose text, without its mnemonic, is Text.</summary>
+		public static void Click(Control parent, string Text)
+		{
+			Find<Button>(parent, b => b.Text.Replace("&", "") == Text).PerformClick();
 		}
 
 		public void Dispose()

@@ -40,17 +40,6 @@ namespace Tests
 		{
 			return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
 		}
-
-		protected static void Click(Form form, string text)
-		{
-			foreach (Control control in form.Controls)
-			{
-				if (control is Button && control.Text.Replace("&", "") == text)
-				{
-					((Button)control).PerformClick();
-				}
-			}
-		}
 	}
 
 	/// <summary>
@@ -133,10 +122,10 @@ namespace Tests
 				config.Show();
 				TextBox filePath = (TextBox)Field(Field(config, "m_GeneralSettings"), "tbFilePath");
 				filePath.Text = "/cancelled";
-				Click(config, "Cancel");
+				MessageBoxes.Click(config, "Cancel");
 				Assert.DoesNotContain("/cancelled", File.ReadAllText(m_Config));
 				filePath.Text = m_Dir;
-				Click(config, "OK");
+				MessageBoxes.Click(config, "OK");
 				Assert.Equal(m_Dir, app.SystemConfig.FilePath);
 				Assert.Contains("<FilePath>" + m_Dir + "</FilePath>", File.ReadAllText(m_Config));
 				app.Close();

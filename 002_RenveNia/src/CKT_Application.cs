@@ -201,7 +201,7 @@ namespace RenveNia
 			m_miClose.Click += new EventHandler(OnFileClose);
 			m_miSave.Click += new EventHandler(OnFileSave);
 			m_miSaveAs.Click += new EventHandler(OnFileSaveAs);
-			m_miClose.Enabled = m_miSave.Enabled = m_miSaveAs.Enabled = m_miAddDevice.Enabled = false;
+			m_miClose.Enabled = m_miSave.Enabled = m_miSaveAs.Enabled = m_miAddDevice.Enabled = m_miRemoveDevice.Enabled = false;
 
 			m_miTools.MenuItems.Add(m_miAddDevice);
 			m_miTools.MenuItems.Add(m_miRemoveDevice);
@@ -226,6 +226,7 @@ namespace RenveNia
 			StartPosition = FormStartPosition.CenterScreen;
 			IsMdiContainer = false;
 			Resize += new EventHandler(OnResize);
+			Move += new EventHandler(OnResize);
 		}
 
 		private void OnFileNew(object sender, EventArgs e)
@@ -316,8 +317,22 @@ namespace RenveNia
 			}
 		}
 
+		/// <summary>
+		/// Documents are windows of their own: the active one is kept over this window's
+		/// client area, between the toolbar and the status bar.
+		/// </summary>
+		private void PlaceDocument()
+		{
+			if (null != m_Documents && null != ActiveDocument)
+			{
+				Rectangle area = new Rectangle(0, m_ToolBar.Bottom, ClientSize.Width, m_StatusBar.Top - m_ToolBar.Bottom);
+				((Form)ActiveDocument).Bounds = RectangleToScreen(area);
+			}
+		}
+
 		private void OnResize(object sender, EventArgs e)
 		{
+			PlaceDocument();
 			if (m_LastWindowState != WindowState)
 			{
 				m_LastWindowState = WindowState;
@@ -367,6 +382,7 @@ namespace RenveNia
 				}
 				Document.OnPostCreation();
 				((Form)Document).Show();
+				PlaceDocument();
 			}
 			catch (Exception ex)
 			{

@@ -959,16 +959,15 @@ namespace RenveNia
                     if (attachedDevices)
                     {
                         // Every type of the first attached device is tested against all attached
-                        // devices. found is set as soon as any one of them contains the type. So
-                        // CommonTypes receives each type of the first device, which some attached
-                        // device also supports.
+                        // devices. found stays set only when every one of them contains the type.
+                        // So CommonTypes receives the types all attached devices support.
                         foreach (String devType in ((CKT_DeviceConfigurationWrapper)AttachedDevices[0]).CommsDeviceTypes)
                         {
-                            Boolean found = false;
+                            Boolean found = true;
                             for (Int32 deviceCount = 0; deviceCount < AttachedDevices.Count; deviceCount++)
                             {
-                                if (((CKT_DeviceConfigurationWrapper)AttachedDevices[deviceCount]).CommsDeviceTypes.Contains(devType))
-                                    found = true;
+                                if (!((CKT_DeviceConfigurationWrapper)AttachedDevices[deviceCount]).CommsDeviceTypes.Contains(devType))
+                                    found = false;
                             }
                             if (found)
                                 CommonTypes.Add(devType);
@@ -1133,9 +1132,8 @@ namespace RenveNia
                     if (DialogResult.Yes == MessageBox.Show("Delete the Currently selected Port?\nThis will unassign any devices connected to this port!", "Delete Port", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2))
                     {
                         CKT_Port port = (CKT_Port)m_arrSystemPorts[m_dgPortList.CurrentRowIndex];
-                        // The port goes into m_arrDeletedPorts so Cancel can re-add it. It is
-                        // disposed right away below, so a restored port is one that has already
-                        // been disposed.
+                        // The port goes into m_arrDeletedPorts so Cancel can re-add it. OK
+                        // disposes it.
                         m_arrDeletedPorts.Add(port);
                         foreach (CKT_DeviceConfigurationWrapper wrapper in m_arrDeviceList)
                         {
@@ -1151,7 +1149,6 @@ namespace RenveNia
                         // than the new maximum of 1, so row 1 is selected.
                         Int32 deviceIndex = m_arrSystemPorts.IndexOf(port);
                         m_arrSystemPorts.Remove(port);
-                        port.Dispose();
                         port = null;
                         UpdateButtonsAndLists();
                         Int32 index = this.m_dgDeviceList.CurrentRowIndex;
@@ -1563,7 +1560,7 @@ namespace RenveNia
                     m_bRePopulatingList = true;
                     PopulatePortComboBox();
                 }
-                else if ("Unit Online" == this.m_cbAssign.SelectedItem.ToString())
+                else if ("Unit Online" == this.m_cbAssign.SelectedItem.ToString() || this.m_cbAssign.SelectedItem.ToString().StartsWith("Missing Port("))
                 {
                     // do nothing 
                 }

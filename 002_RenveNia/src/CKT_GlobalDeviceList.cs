@@ -297,8 +297,8 @@ namespace RenveNia
 			Cursor.Show();
 			bool bCreated = true;
 			DeviceObject = null;
-			// The result depends only on whether the name is registered; DeviceObject stays null
-			// even when an instance is created.
+			// The result depends only on whether the name is registered; DeviceObject is the
+			// created instance.
 			bCreated = DeviceTypeExist(DeviceTypeName);
 		
 			if(bCreated)
@@ -309,7 +309,7 @@ namespace RenveNia
 					{
 						//Now create the device.
 						Type myAssemblyType = CKT_StaticFunctions.GetTypeFromProgID(curDeviceType.ClassID);
-						object myInstance = Activator.CreateInstance(myAssemblyType);
+						DeviceObject = (IKT_Device)Activator.CreateInstance(myAssemblyType);
 
 						break;
 					}
