@@ -32,10 +32,18 @@ namespace Tests
 			File.WriteAllText(Config, "<?xml version=\"1.0\" standalone=\"yes\"?><NewDataSet><Environment><FilePath>/tmp</FilePath></Environment></NewDataSet>");
 		}
 
-		/// <summary>Runs the tool with standard input closed and returns what it printed.</summary>
 		string Run(params string[] args)
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(m_Dir, "KTUpdateConfig.exe") + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")));
+			return RunTool(m_Dir, args);
+		}
+
+		/// <summary>
+		/// Runs the KTUpdateConfig.exe in Dir on the config.xml beside it, with standard input
+		/// closed, and returns what it printed.
+		/// </summary>
+		public static string RunTool(string Dir, params string[] args)
+		{
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "KTUpdateConfig.exe") + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")));
 			psi.UseShellExecute = false;
 			psi.RedirectStandardOutput = true;
 			psi.RedirectStandardInput = true;

@@ -9,7 +9,7 @@ namespace ExampleAddIn
 {
 	/// <summary>
 	/// The example device: a window holding one level, saved with the document together with
-	/// the port the unit is assigned to.
+	/// the port the unit is assigned to and the window's place.
 	/// </summary>
 	public class CKT_ExampleDevice : CKT_SceneManagerBase
 	{
@@ -17,6 +17,7 @@ namespace ExampleAddIn
 		public const int MAX_INSTANCES = 4;
 		private NumericUpDown m_nudLevel = new NumericUpDown();
 		private decimal m_SavedLevel = 0;
+		private CKT_FormState m_FormState;
 
 		public CKT_ExampleDevice()
 		{
@@ -33,6 +34,7 @@ namespace ExampleAddIn
 			m_nudLevel.Location = new Point(72, 10);
 			Controls.Add(lblLevel);
 			Controls.Add(m_nudLevel);
+			m_FormState = new CKT_FormState(this);
 			UpdateMenuItems();
 		}
 
@@ -51,8 +53,8 @@ namespace ExampleAddIn
 		}
 
 		/// <summary>
-		/// Reads the ExampleDevice element that follows the device type, leaving the reader on
-		/// its end tag.
+		/// Reads the ExampleDevice element that follows the device type and the window state in
+		/// it, leaving the reader on its end tag.
 		/// </summary>
 		public override bool ReadXML(XmlReader xmlFileReader)
 		{
@@ -64,11 +66,11 @@ namespace ExampleAddIn
 			m_nudLevel.Value = m_SavedLevel;
 			DevicePortConfiguration.AssignedPort = xmlFileReader.GetAttribute("Port");
 			xmlFileReader.Read();
-			return true;
+			return m_FormState.ReadXML(xmlFileReader);
 		}
 
 		/// <summary>
-		/// Writes the device type, then the level and the assigned port.
+		/// Writes the device type, then the level, the assigned port and the window state.
 		/// </summary>
 		public override bool WriteXML(XmlWriter xmlFileWriter)
 		{
@@ -76,6 +78,7 @@ namespace ExampleAddIn
 			xmlFileWriter.WriteStartElement("ExampleDevice");
 			xmlFileWriter.WriteAttributeString("Level", m_nudLevel.Value.ToString());
 			xmlFileWriter.WriteAttributeString("Port", DevicePortConfiguration.AssignedPort);
+			m_FormState.WriteXML(xmlFileWriter);
 			xmlFileWriter.WriteFullEndElement();
 			m_SavedLevel = m_nudLevel.Value;
 			IsDirty = false;
