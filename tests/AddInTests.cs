@@ -12,14 +12,14 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The device and comms jobs, through the example add-in registered in the program's
-	/// config.xml with KTUpdateConfig, as an installer does.
+	/// A test with the example add-in registered in the program's config.xml with
+	/// KTUpdateConfig, as an installer does.
 	/// </summary>
-	public class AddInTests : ProgramTest
+	public abstract class AddInTest : ProgramTest
 	{
 		protected static string BaseDir = AppDomain.CurrentDomain.BaseDirectory;
 
-		public AddInTests()
+		protected AddInTest()
 		{
 			KTUpdateConfigTests.RunTool(BaseDir, "Plugins", Path.Combine(BaseDir, "ExampleAddIn.dll"), "ExampleAddIn.CKT_ExampleAddIn", "Example Device", "false");
 			KTUpdateConfigTests.RunTool(BaseDir, "CommsPlugins", "ExampleAddIn.CKT_ExampleCommsAddIn", "Example Serial", "false");
@@ -38,7 +38,13 @@ namespace Tests
 			}
 			return devices;
 		}
+	}
 
+	/// <summary>
+	/// The device jobs, through the example add-in.
+	/// </summary>
+	public class AddInTests : AddInTest
+	{
 		[Fact]
 		public void StartUpLoadsBothAddInsAndReportsAWrongOne()
 		{

@@ -34,7 +34,20 @@ namespace Tests
 					else if (form.Visible && Answers.ContainsKey(form.GetType().Name) && !m_Answered.Contains(form))
 					{
 						m_Answered.Add(form);
-						Answers[form.GetType().Name](form);
+						Form answered = form;
+						// A dialog shown again is answered again.
+						EventHandler hidden = null;
+						hidden = delegate
+						{
+							if (!answered.Visible)
+							{
+								m_Answered.Remove(answered);
+								answered.VisibleChanged -= hidden;
+							}
+						};
+						form.VisibleChanged += hidden;
+						// Run later, so that a dialog the answer opens is answered by a later tick.
+						form.BeginInvoke(new MethodInvoker(delegate { Answers[answered.GetType().Name](answered); }));
 					}
 				}
 			};

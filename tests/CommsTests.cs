@@ -1,0 +1,157 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using ExampleAddIn;
+using RenreVio;
+using RenreVioCommsLib;
+using RenveNia;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The comms manager's page in System Configuration, with the example comms type.
+	/// </summary>
+	public class CommsTests : AddInTest
+	{
+		/// <summary>Selects the tree node with this text in a configuration dialog.</summary>
+		static void SelectNode(Form dialog, string Text)
+		{
+			TreeView tree = MessageBoxes.Find<TreeView>(dialog);
+			ArrayList nodes = new ArrayList(tree.Nodes);
+			for (int i = 0; i < nodes.Count; i++)
+			{
+				TreeNode node = (TreeNode)nodes[i];
+				if (node.Text == Text)
+				{
+					tree.SelectedNode = node;
+					return;
+				}
+				nodes.AddRange(node.Nodes);
+			}
+		}
+
+		static ArrayList Ports(CKT_Application app)
+		{
+			return (ArrayList)Field(app.CommsManager, "m_arrSystemPorts");
+		}
+
+		[Fact]
+		public void PortsAreAddedAssignedDeletedAndKeptAcrossARestart()
+		{
+			string settings = Path.Combine(BaseDir, "ElgarComms.XML");
+			File.Delete(settings);
+			ArrayList serialPorts = new ArrayList();
+			Action<Form> step = null;
+			using (MessageBoxes boxes = new MessageBoxes(DialogResult.Yes))
+			{
+				boxes.Answers["CKT_SystemConfiguration"] = form => step(form);
+				boxes.Answers["CKT_Port"] = form =>
+				{
+					MessageBoxes.Find<TextBox>(form).Text = "Rack";
+					MessageBoxes.Find<ComboBox>(form, c => c.Items.Contains(CKT_ExampleSerialType.TYPE_NAME)).SelectedItem = CKT_ExampleSerialType.TYPE_NAME;
+					ComboBox comPort = MessageBoxes.Find<ComboBox>(form, c => c.Items.Contains("Not Assigned"));
+					serialPorts.AddRange(comPort.Items);
+					comPort.SelectedItem = "COM 1";
+					MessageBoxes.Click(form, "OK");
+				};
+				CKT_Application app = new CKT_Application();
+				MenuItem newFile;
+				app.GetMenuItem(KT_AppMenuItem.NewFile, out newFile);
+				newFile.MenuItems[0].PerformClick();
+				IKT_Device device;
+				Assert.True(app.GlobalDeviceList.CreateDevice(CKT_ExampleDevice.DEVICE_TYPE_NAME, out device));
+				app.ActiveDocument.AddDevice(device);
+				Control page = (Control)app.CommsManager;
+				MenuItem tools;
+				app.GetMenuItem(KT_AppMenuItem.ID_TOOLS, out tools);
+				MenuItem systemConfiguration = tools.MenuItems[tools.MenuItems.Count - 1];
+
+				step = form =>
+				{
+					SelectNode(form, "Routing");
+					MessageBoxes.Click(page, "Add Port");
+					DataGrid devices = (DataGrid)Field(page, "m_dgDeviceList");
+					devices.CurrentRowIndex = 0;
+					((ComboBox)Field(page, "m_cbAssign")).SelectedItem = "Rack";
+					MessageBoxes.Click(form, "OK");
+				};
+				systemConfiguration.PerformClick();
+				Assert.Equal("Rack", ((CKT_Port)Ports(app)[0]).PortName);
+				Assert.Equal("COM 1", ((CKT_Port)Ports(app)[0]).CommsSettings);
+				Assert.Equal("COM 1", ((CKT_SerialCommsDevice)Field(Ports(app)[0], "m_CommsDevice")).Settings.PortName);
+				Assert.Equal(File.Exists("/dev/ttyS0"), serialPorts.Contains("COM 1"));
+				Assert.Equal("Rack", ((IKT_Device2)device).DevicePortConfiguration.AssignedPort);
+
+				step = form =>
+				{
+					SelectNode(form, "Routing");
+					((DataGrid)Field(page, "m_dgPortList")).CurrentRowIndex = 0;
+					MessageBoxes.Click(page, "Delete Port");
+					Assert.Empty(Ports(app));
+					MessageBoxes.Click(form, "Cancel");
+				};
+				systemConfiguration.PerformClick();
+				Assert.Single(Ports(app));
+				Assert.False(((CKT_Port)Ports(app)[0]).IsDisposed);
+				app.ActiveDocument.DocumentName = Path.Combine(m_Dir, "Assigned.KTG");
+				app.ActiveDocument.SaveFile();
+				app.Close();
+
+				CKT_Application restarted = new CKT_Application();
+				Assert.Equal("Rack", ((CKT_Port)Ports(restarted)[0]).PortName);
+				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, ((CKT_Port)Ports(restarted)[0]).CommsPortType);
+				restarted.Close();
+			}
+			File.Delete(settings);
+		}
+			[Fact]
+		public void DetectDevicesFindsAndNamesTheUnit()
+		{
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(BaseDir, "EthernetUnit.exe") + "\" \"Stage Rack 1\"");
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process unit = Process.Start(psi))
+			using (MessageBoxes boxes = new MessageBoxes(DialogResult.Yes))
+			{
+				unit.StandardOutput.ReadLine();
+				ArrayList found = new ArrayList();
+				ArrayList named = new ArrayList();
+				CKT_Application app = new CKT_Application();
+				Control page = (Control)app.CommsManager;
+				boxes.Answers["CKT_FindPortNames"] = form =>
+				{
+					ListBox ethernet = (ListBox)Field(form, "m_lbxEthernetPorts");
+					MessageBoxes.Click(form, "Refresh Device Lists");
+					found.AddRange(ethernet.Items);
+					MessageBoxes.Click(form, "Find Ethernet Device Names");
+					Timer finished = new Timer();
+					finished.Interval = 100;
+					finished.Tick += delegate
+					{
+						if (MessageBoxes.Find<Button>(form, b => b.Text == "Exit").Enabled)
+						{
+							finished.Dispose();
+							named.AddRange(ethernet.Items);
+							MessageBoxes.Click(form, "Exit");
+						}
+					};
+					finished.Start();
+				};
+				boxes.Answers["CKT_SystemConfiguration"] = form =>
+				{
+					SelectNode(form, "Routing");
+					MessageBoxes.Click(page, "Detect Devices");
+					MessageBoxes.Click(form, "Cancel");
+				};
+				((Form)app.SystemConfig).ShowDialog(app);
+				Assert.Contains("127.0.0.1", found.ToArray());
+				Assert.Contains("Stage Rack 1", named.ToArray());
+				app.Close();
+				unit.Kill();
+			}
+		}
+	}
+}
