@@ -153,5 +153,45 @@ namespace Tests
 				unit.Kill();
 			}
 		}
+			[Fact]
+		public void PortsAreExportedAndImported()
+		{
+			string file = Path.Combine(m_Dir, "Ports.PRT");
+			using (MessageBoxes boxes = new MessageBoxes(DialogResult.Yes))
+			{
+				boxes.Answers["CKT_Port"] = form =>
+				{
+					MessageBoxes.Find<TextBox>(form).Text = "Export";
+					MessageBoxes.Find<ComboBox>(form, c => c.Items.Contains(CKT_ExampleSerialType.TYPE_NAME)).SelectedItem = CKT_ExampleSerialType.TYPE_NAME;
+					MessageBoxes.Click(form, "OK");
+				};
+				boxes.Answers["DialogForm"] = form =>
+				{
+					MessageBoxes.Find<ComboBox>(form, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+					MessageBoxes.Find<Button>(form, b => b.Text == "Save" || b.Text == "Open").PerformClick();
+				};
+				CKT_Application app = new CKT_Application();
+				Control page = (Control)app.CommsManager;
+				int exported = 0;
+				boxes.Answers["CKT_SystemConfiguration"] = form =>
+				{
+					SelectNode(form, "Routing");
+					MessageBoxes.Click(page, "Add Port");
+					MessageBoxes.Click(page, "Export");
+					exported = Ports(app).Count;
+					((DataGrid)Field(page, "m_dgPortList")).CurrentRowIndex = exported - 1;
+					MessageBoxes.Click(page, "Delete Port");
+					MessageBoxes.Click(page, "Import");
+					MessageBoxes.Click(form, "OK");
+				};
+				((Form)app.SystemConfig).ShowDialog(app);
+				Assert.Contains("Name=\"Export\"", File.ReadAllText(file));
+				Assert.Equal(exported, Ports(app).Count);
+				Assert.Equal("Export", ((CKT_Port)Ports(app)[exported - 1]).PortName);
+				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, ((CKT_Port)Ports(app)[exported - 1]).CommsPortType);
+				app.Close();
+			}
+			File.Delete(Path.Combine(BaseDir, "ElgarComms.XML"));
+		}
 	}
 }
