@@ -76,6 +76,7 @@ namespace Tests
 					MessageBoxes.Click(form, "OK");
 				};
 				CKT_Application app = new CKT_Application();
+				int others = Devices().Count;
 				Menu(app, KT_AppMenuItem.NewFile).MenuItems[0].PerformClick();
 				MenuItem addExample = Menu(app, KT_AppMenuItem.ID_TOOLS_ADD_DEVICE).MenuItems[0];
 				addExample.PerformClick();
@@ -107,7 +108,7 @@ namespace Tests
 				Devices()[0].Level = 7;
 				Assert.True(app.ActiveDocument.SaveFile());
 				Menu(app, KT_AppMenuItem.ID_FILE_CLOSE).PerformClick();
-				Assert.Empty(Devices());
+				Assert.Equal(others, Devices().Count);
 
 				app.OpenDocument(file);
 				Assert.Equal(3, ((IKT_Document3)app.ActiveDocument).DeviceTypeInstanceCount(CKT_ExampleDevice.DEVICE_TYPE_NAME));

@@ -38,6 +38,12 @@ namespace Tests
 			return (ArrayList)Field(app.CommsManager, "m_arrSystemPorts");
 		}
 
+		/// <summary>The port added last.</summary>
+		static CKT_Port LastPort(CKT_Application app)
+		{
+			return (CKT_Port)Ports(app)[Ports(app).Count - 1];
+		}
+
 		[Fact]
 		public void PortsAreAddedAssignedDeletedAndKeptAcrossARestart()
 		{
@@ -79,30 +85,31 @@ namespace Tests
 					MessageBoxes.Click(form, "OK");
 				};
 				systemConfiguration.PerformClick();
-				Assert.Equal("Rack", ((CKT_Port)Ports(app)[0]).PortName);
-				Assert.Equal("COM 1", ((CKT_Port)Ports(app)[0]).CommsSettings);
-				Assert.Equal("COM 1", ((CKT_SerialCommsDevice)Field(Ports(app)[0], "m_CommsDevice")).Settings.PortName);
+				int ports = Ports(app).Count;
+				Assert.Equal("Rack", LastPort(app).PortName);
+				Assert.Equal("COM 1", LastPort(app).CommsSettings);
+				Assert.Equal("COM 1", ((CKT_SerialCommsDevice)Field(LastPort(app), "m_CommsDevice")).Settings.PortName);
 				Assert.Equal(File.Exists("/dev/ttyS0"), serialPorts.Contains("COM 1"));
 				Assert.Equal("Rack", ((IKT_Device2)device).DevicePortConfiguration.AssignedPort);
 
 				step = form =>
 				{
 					SelectNode(form, "Routing");
-					((DataGrid)Field(page, "m_dgPortList")).CurrentRowIndex = 0;
+					((DataGrid)Field(page, "m_dgPortList")).CurrentRowIndex = ports - 1;
 					MessageBoxes.Click(page, "Delete Port");
-					Assert.Empty(Ports(app));
+					Assert.Equal(ports - 1, Ports(app).Count);
 					MessageBoxes.Click(form, "Cancel");
 				};
 				systemConfiguration.PerformClick();
-				Assert.Single(Ports(app));
-				Assert.False(((CKT_Port)Ports(app)[0]).IsDisposed);
+				Assert.Equal(ports, Ports(app).Count);
+				Assert.False(LastPort(app).IsDisposed);
 				app.ActiveDocument.DocumentName = Path.Combine(m_Dir, "Assigned.KTG");
 				app.ActiveDocument.SaveFile();
 				app.Close();
 
 				CKT_Application restarted = new CKT_Application();
-				Assert.Equal("Rack", ((CKT_Port)Ports(restarted)[0]).PortName);
-				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, ((CKT_Port)Ports(restarted)[0]).CommsPortType);
+				Assert.Equal("Rack", LastPort(restarted).PortName);
+				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, LastPort(restarted).CommsPortType);
 				restarted.Close();
 			}
 			File.Delete(settings);
@@ -187,8 +194,8 @@ namespace Tests
 				((Form)app.SystemConfig).ShowDialog(app);
 				Assert.Contains("Name=\"Export\"", File.ReadAllText(file));
 				Assert.Equal(exported, Ports(app).Count);
-				Assert.Equal("Export", ((CKT_Port)Ports(app)[exported - 1]).PortName);
-				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, ((CKT_Port)Ports(app)[exported - 1]).CommsPortType);
+				Assert.Equal("Export", LastPort(app).PortName);
+				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, LastPort(app).CommsPortType);
 				app.Close();
 			}
 			File.Delete(Path.Combine(BaseDir, "ElgarComms.XML"));

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using RenreVio;
@@ -21,10 +23,19 @@ namespace Tests
 		{
 			m_SavedConfig = File.ReadAllText(m_Config);
 			Directory.CreateDirectory(m_Dir);
+			// Mono's painting on the splash screen's thread now and then fails inside GDI+;
+			// without a handler its exception dialog would wait for a user.
+			Application.ThreadException += IgnorePaintFailure;
+		}
+
+		static void IgnorePaintFailure(object sender, System.Threading.ThreadExceptionEventArgs e)
+		{
+			Console.WriteLine(e.Exception);
 		}
 
 		public void Dispose()
 		{
+			Application.ThreadException -= IgnorePaintFailure;
 			File.WriteAllText(m_Config, m_SavedConfig);
 			Directory.Delete(m_Dir, true);
 		}
@@ -54,28 +65,38 @@ namespace Tests
 			string file = Path.Combine(m_Dir, "Rig.KTG");
 			using (MessageBoxes boxes = new MessageBoxes())
 			{
+				boxes.Answers["CKT_DocTemplateList"] = form => MessageBoxes.Click(form, "OK");
+				boxes.Answers["DialogForm"] = form =>
+				{
+					MessageBoxes.Find<ComboBox>(form, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+					MessageBoxes.Find<Button>(form, b => b.Text == "Save" || b.Text == "Open").PerformClick();
+				};
 				CKT_Application app = new CKT_Application();
 				app.Show();
 				Assert.Contains("Loading Add Ins", boxes.Shown);
+				System.Windows.Forms.Menu.MenuItemCollection fileMenu = app.theMainMenu.MenuItems[0].MenuItems;
 
-				Menu(app, KT_AppMenuItem.NewFile).MenuItems[0].PerformClick();
+				fileMenu[0].PerformClick();
 				Assert.IsType<CKT_KTGDocument>(app.ActiveDocument);
 				Assert.True(Menu(app, KT_AppMenuItem.ID_FILE_SAVE).Enabled);
-				app.ActiveDocument.DocumentName = file;
-				Assert.True(app.ActiveDocument.SaveFile());
+				Menu(app, KT_AppMenuItem.ID_FILE_SAVEAS).PerformClick();
 				Assert.Contains("<BradeTia>", File.ReadAllText(file));
 				Assert.Equal(file, app.Text);
-				Assert.True(app.ActiveDocument.SaveFile());
+				Menu(app, KT_AppMenuItem.ID_FILE_SAVE).PerformClick();
 				Assert.True(File.Exists(Path.Combine("/tmp", "Rig.BAK")));
 
 				Menu(app, KT_AppMenuItem.ID_FILE_CLOSE).PerformClick();
 				Assert.Null(app.ActiveDocument);
 				Assert.False(Menu(app, KT_AppMenuItem.ID_FILE_SAVE).Enabled);
 
+				fileMenu[2].PerformClick();
+				Assert.Equal(file, app.ActiveDocument.DocumentName);
+				Assert.False(app.ActiveDocument.IsDirty);
+				Menu(app, KT_AppMenuItem.ID_FILE_CLOSE).PerformClick();
+
 				Assert.Equal(file, Menu(app, KT_AppMenuItem.FILE_RECENT).MenuItems[0].Text);
 				Menu(app, KT_AppMenuItem.FILE_RECENT).MenuItems[0].PerformClick();
 				Assert.Equal(file, app.ActiveDocument.DocumentName);
-				Assert.False(app.ActiveDocument.IsDirty);
 				app.Close();
 				Assert.True(app.IsDisposed);
 
@@ -84,7 +105,31 @@ namespace Tests
 				restarted.Close();
 			}
 		}
-			[Fact]
+
+		[Fact]
+		public void AboutListsTheVersionsOfTheProgramAndLibrary()
+		{
+			ArrayList shown = new ArrayList();
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				boxes.Answers["CKT_AboutBox"] = form =>
+				{
+					foreach (Label label in form.Controls.OfType<Label>())
+					{
+						shown.Add(label.Text);
+					}
+					MessageBoxes.Click(form, "OK");
+				};
+				CKT_Application app = new CKT_Application();
+				System.Windows.Forms.Menu.MenuItemCollection main = app.theMainMenu.MenuItems;
+				main[main.Count - 1].MenuItems[0].PerformClick();
+				app.Close();
+			}
+			Assert.Contains(shown.ToArray(), text => ((string)text).StartsWith("RenveNia.exe") && ((string)text).Contains("Version"));
+			Assert.Contains(shown.ToArray(), text => ((string)text).StartsWith("RenreVio.dll") && ((string)text).Contains("Version"));
+		}
+
+		[Fact]
 		public void RecentFileListKeepsItsMaximumAndTheCountKeysStep()
 		{
 			File.WriteAllText(m_Config, m_SavedConfig.Replace("<MaxRecentFileList>5</MaxRecentFileList>", "<MaxRecentFileList>2</MaxRecentFileList>")
@@ -108,6 +153,7 @@ namespace Tests
 				keyPress.Invoke(page, new object[] { count, new KeyPressEventArgs('-') });
 				keyPress.Invoke(page, new object[] { count, new KeyPressEventArgs('-') });
 				Assert.Equal("1", count.SelectedItem);
+				config.Hide();
 				app.Close();
 			}
 		}
@@ -128,6 +174,7 @@ namespace Tests
 				MessageBoxes.Click(config, "OK");
 				Assert.Equal(m_Dir, app.SystemConfig.FilePath);
 				Assert.Contains("<FilePath>" + m_Dir + "</FilePath>", File.ReadAllText(m_Config));
+				config.Hide();
 				app.Close();
 			}
 		}

@@ -509,7 +509,7 @@ namespace RenveNia
 
 		public string ApplicationName
 		{
-			get { return Path.GetFileNameWithoutExtension(Application.ExecutablePath); }
+			get { return Path.GetFileNameWithoutExtension(typeof(CKT_Application).Assembly.Location); }
 		}
 
 		public ArrayList InstalledFileVersionInfos
