@@ -159,6 +159,44 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DirectoryExplorerPicksTheFilePath()
+		{
+			string picked = null;
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				boxes.Answers["CKT_DirExplorer"] = form =>
+				{
+					TreeView tree = MessageBoxes.Find<TreeView>(form);
+					TreeNode node = tree.Nodes[0];
+					foreach (string folder in m_Dir.Split(Path.DirectorySeparatorChar))
+					{
+						foreach (TreeNode child in node.Nodes)
+						{
+							if (child.Text == folder)
+							{
+								tree.SelectedNode = child;
+								node = child;
+								break;
+							}
+						}
+					}
+					MessageBoxes.Click(form, "OK");
+				};
+				CKT_Application app = new CKT_Application();
+				boxes.Answers["CKT_SystemConfiguration"] = form =>
+				{
+					object page = Field(form, "m_GeneralSettings");
+					((Button)Field(page, "btFilePath")).PerformClick();
+					picked = ((TextBox)Field(page, "tbFilePath")).Text;
+					MessageBoxes.Click(form, "Cancel");
+				};
+				((Form)app.SystemConfig).ShowDialog(app);
+				app.Close();
+			}
+			Assert.Equal(m_Dir, picked);
+		}
+
+		[Fact]
 		public void GeneralSettingsAreWrittenOnOkAndDroppedOnCancel()
 		{
 			using (new MessageBoxes())
