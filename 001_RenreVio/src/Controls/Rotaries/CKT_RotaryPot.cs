@@ -153,7 +153,6 @@ namespace RenreVio.Controls.Rotaries
             this.MouseUp += new MouseEventHandler(CKT_RotaryPot_MouseUp);
             this.KeyDown += new KeyEventHandler(CKT_RotaryPot_KeyDown);
             this.ChangeUICues += new UICuesEventHandler(CKT_RotaryPot_ChangeUICues);
-            this.MouseMove += new MouseEventHandler(CKT_RotaryPot_MouseMoveUpDown);
             this.MouseDown += new MouseEventHandler(CKT_RotaryPot_MouseDown);
         }
 		#endregion // InitializeComponent
@@ -362,7 +361,7 @@ namespace RenreVio.Controls.Rotaries
             set
             {
                 // the pot MUST have a click value!
-                if (0 < m_MaxNumberofClicks)
+                if (0 < value)
                 {
                     m_MaxNumberofClicks = value;
                     if (0 != m_MaxNumberofClicks)
