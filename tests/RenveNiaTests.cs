@@ -162,11 +162,13 @@ namespace Tests
 		public void DirectoryExplorerPicksTheFilePath()
 		{
 			string picked = null;
+			int icons = 0;
 			using (MessageBoxes boxes = new MessageBoxes())
 			{
 				boxes.Answers["CKT_DirExplorer"] = form =>
 				{
 					TreeView tree = MessageBoxes.Find<TreeView>(form);
+					icons = tree.ImageList.Images.Count;
 					TreeNode node = tree.Nodes[0];
 					foreach (string folder in m_Dir.Split(Path.DirectorySeparatorChar))
 					{
@@ -194,6 +196,7 @@ namespace Tests
 				app.Close();
 			}
 			Assert.Equal(m_Dir, picked);
+			Assert.Equal(4, icons);
 		}
 
 		[Fact]
