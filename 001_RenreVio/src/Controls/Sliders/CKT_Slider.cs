@@ -97,7 +97,7 @@ namespace RenreVio.Controls.Sliders
 			{
 				this.ClickValue = m_ResetClickValue;
 				if (OnSliderValueChanged != null) OnSliderValueChanged(m_ClickValue);
-				if (OnChannelSliderValueChanged != null) OnChannelSliderValueChanged(m_ChannelNumber,m_ClickValue);
+				if (OnChannelSliderValueChanged != null) OnChannelSliderValueChanged(m_ClickValue,m_ChannelNumber);
 				if (OnChannelIndexedSliderValueChanged != null) OnChannelIndexedSliderValueChanged(m_ChannelNumber,m_Index, m_ClickValue);
 			}
 		}
@@ -391,7 +391,7 @@ namespace RenreVio.Controls.Sliders
 		private void FireValueChangedEvent()
 		{
 			if (null != OnSliderValueChanged) this.OnSliderValueChanged(m_ClickValue);
-			if (null != OnChannelSliderValueChanged) this.OnChannelSliderValueChanged(m_ChannelNumber,m_ClickValue);
+			if (null != OnChannelSliderValueChanged) this.OnChannelSliderValueChanged(m_ClickValue,m_ChannelNumber);
 			if (null != OnChannelIndexedSliderValueChanged) this.OnChannelIndexedSliderValueChanged(m_ChannelNumber,m_Index, m_ClickValue);
 		}
 		private void CKT_Slider_GotLostFocus(object sender, System.EventArgs e)

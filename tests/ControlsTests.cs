@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using RenreVio;
+using RenreVio.Controls.ContextMenus;
+using RenreVio.Controls.ListBoxes;
+using RenreVio.Controls.Passwords;
+using RenreVio.Controls.Rotaries;
+using RenreVio.Controls.Sliders;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The controls RenreVio offers to add-ins, driven by keys and mouse events.
+	/// </summary>
+	public class ControlsTests
+	{
+		/// <summary>A slider that can be sent keys and mouse events.</summary>
+		class Slider : CKT_Slider
+		{
+			public void Key(Keys key) { OnKeyDown(new KeyEventArgs(key)); }
+			public void Mouse(MouseButtons button, int x, int y, bool down)
+			{
+				MouseEventArgs e = new MouseEventArgs(button, 1, x, y, 0);
+				if (down) OnMouseDown(e); else OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+			}
+		}
+
+		/// <summary>A pot that can be sent keys and mouse events.</summary>
+		class Pot : CKT_RotaryPot
+		{
+			public void Key(Keys key) { OnKeyDown(new KeyEventArgs(key)); }
+			public void Mouse(int x, int y, bool down)
+			{
+				if (down) OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); else OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+			}
+		}
+
+		/// <summary>A list box that can be sent command keys.</summary>
+		class ListBox : CKT_ColouredListbox
+		{
+			public void Key(Keys key) { Message m = new Message(); ProcessCmdKey(ref m, key); }
+		}
+
+		[Fact]
+		public void SliderMovesByKeysAndDragAndReportsItsChannel()
+		{
+			using (Form form = new Form())
+			{
+				Slider slider = new Slider();
+				slider.MaxNumberofClicks = 11;
+				slider.ChannelNumber = 3;
+				form.Controls.Add(slider);
+				form.Show();
+				List<string> changes = new List<string>();
+				slider.OnSliderValueChanged += value => changes.Add("value " + value);
+				slider.OnChannelSliderValueChanged += (value, channel) => changes.Add("channel " + channel + " value " + value);
+				slider.Key(Keys.Right);
+				slider.Key(Keys.End);
+				slider.Key(Keys.Right);
+				Assert.Equal(10, slider.ClickValue);
+				slider.Key(Keys.Down);
+				Assert.Equal(5, slider.ClickValue);
+				slider.Mouse(MouseButtons.Left, 10, 40, true);
+				slider.Mouse(MouseButtons.None, 10, 37, false);
+				Assert.Equal(8, slider.ClickValue);
+				slider.Mouse(MouseButtons.None, 10, 100, false);
+				Assert.Equal(0, slider.ClickValue);
+				Assert.Equal("channel 3 value 1", changes[1]);
+				Assert.Equal("value 0", changes[changes.Count - 2]);
+			}
+		}
+
+		[Fact]
+		public void PotMovesByKeysAndDragAndReportsTheAmount()
+		{
+			using (Form form = new Form())
+			{
+				Pot pot = new Pot();
+				pot.MaxNumberofClicks = 11;
+				pot.RotationDirection = ROTARYPOT_ROTATION_ID.UPDOWN_;
+				pot.PotIndex = 2;
+				form.Controls.Add(pot);
+				form.Show();
+				List<string> changes = new List<string>();
+				pot.OnIndexedPotValueChanged += (index, value) => changes.Add("pot " + index + " value " + value);
+				pot.OnPotValueChangedAmount += clicks => changes.Add("amount " + clicks);
+				pot.Key(Keys.Right);
+				Assert.Equal(1, pot.ClickValue);
+				pot.Mouse(20, 30, true);
+				pot.Mouse(20, 26, false);
+				Assert.Equal(5, pot.ClickValue);
+				Assert.Equal(new string[] { "pot 2 value 1", "amount 1", "pot 2 value 5", "amount 4" }, changes.ToArray());
+			}
+		}
+
+		[Fact]
+		public void ListBoxStepsAndReportsItsEnds()
+		{
+			using (Form form = new Form())
+			{
+				ListBox list = new ListBox();
+				list.Items.AddRange(new object[] { "a", "b" });
+				form.Controls.Add(list);
+				form.Show();
+				List<string> ends = new List<string>();
+				list.OnColouredListBox_OffTopOfList += () => ends.Add("top");
+				list.OnColouredListBox_OffBottomOfList += () => ends.Add("bottom");
+				list.SelectedIndex = 0;
+				list.Key(Keys.Up);
+				list.Key(Keys.Down);
+				Assert.Equal(1, list.SelectedIndex);
+				list.Key(Keys.Down);
+				Assert.Equal(new string[] { "top", "bottom" }, ends.ToArray());
+			}
+		}
+
+		[Fact]
+		public void ContextMenuShowsEachItemSetAndRaisesTheChosenItem()
+		{
+			CKT_CopyPasteContextMenu menu = new CKT_CopyPasteContextMenu();
+			Assert.Equal(new string[] { "Copy", "Paste" }, Texts(menu));
+			menu.MenuOptions = MENUOPTIONS.ALL;
+			Assert.Equal(new string[] { "Cut", "Copy", "Paste", "Undo", "Redo" }, Texts(menu));
+			menu.MenuOptions = MENUOPTIONS.UNDOREDOONLY;
+			Assert.Equal(new string[] { "Undo", "Redo" }, Texts(menu));
+			menu.MenuOptions = MENUOPTIONS.COPYPASTECUT;
+			Assert.Equal(new string[] { "Cut", "Copy", "Paste" }, Texts(menu));
+			string clicked = null;
+			menu.OnCut_Clicked += () => clicked = "cut";
+			menu.MenuItems[0].PerformClick();
+			Assert.Equal("cut", clicked);
+		}
+
+		static string[] Texts(Menu menu)
+		{
+			List<string> texts = new List<string>();
+			foreach (MenuItem item in menu.MenuItems)
+			{
+				texts.Add(item.Text);
+			}
+			return texts.ToArray();
+		}
+
+		[Fact]
+		public void PasswordDialogAcceptsOnlyTwoEqualEntries()
+		{
+			List<DialogResult> results = new List<DialogResult>();
+			using (MessageBoxes boxes = new MessageBoxes())
+			using (CKT_ChangePassWord dialog = new CKT_ChangePassWord())
+			{
+				boxes.Answers["CKT_ChangePassWord"] = form =>
+				{
+					List<TextBox> entries = new List<TextBox>();
+					foreach (Control control in form.Controls)
+					{
+						if (control is TextBox) entries.Add((TextBox)control);
+					}
+					foreach (string[] pair in new string[][] { new string[] { "one", "two" }, new string[] { "", "" }, new string[] { "same", "same" } })
+					{
+						entries[0].Text = pair[0];
+						entries[1].Text = pair[1];
+						MessageBoxes.Click(form, "OK");
+						results.Add(form.DialogResult);
+					}
+				};
+				Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+				Assert.Equal("same", dialog.NewPassword);
+				Assert.Contains("Password Mismatch", boxes.Shown);
+			}
+			Assert.Equal(new DialogResult[] { DialogResult.None, DialogResult.None, DialogResult.OK }, results.ToArray());
+		}
+
+		[Fact]
+		public void MessageBoxSizesToItsText()
+		{
+			using (CKT_ZMessageBox small = new CKT_ZMessageBox(KT_ErrorSeverity.ID_INFORMATION, "One line", "Title"))
+			using (CKT_ZMessageBox large = new CKT_ZMessageBox(KT_ErrorSeverity.ID_INFORMATION, "One line\na second line that is a good deal longer than the first\nthird", "Title"))
+			{
+				Assert.True(large.Height > small.Height);
+				Assert.True(large.Width > small.Width);
+				Assert.Equal("Title", large.Text);
+			}
+		}
+
+		[Fact]
+		public void MonitorRaisesLevelAndClipChanges()
+		{
+			CKT_Monitor monitor = new CKT_Monitor();
+			List<string> changes = new List<string>();
+			monitor.OnLevelChanged += level => changes.Add("level " + level);
+			monitor.OnClipChanged += clip => changes.Add("clip " + clip);
+			monitor.Level = 5;
+			monitor.Level = 5;
+			monitor.Level = 0;
+			monitor.Level = 0;
+			monitor.Clip = true;
+			monitor.Clip = true;
+			Assert.Equal(new string[] { "level 5", "level 0", "level 0", "clip True" }, changes.ToArray());
+		}
+
+		[Fact]
+		public void FrequencyConvertsBothWaysAndRangesClamp()
+		{
+			Assert.Equal(20.0f, CKT_Frequency.ConvertValueToFrequency(0));
+			Assert.Equal(20000.0f, CKT_Frequency.ConvertValueToFrequency(210));
+			Assert.Equal(210, CKT_Frequency.ConvertFrequencyToValue(25000.0f));
+			int value = CKT_Frequency.ConvertFrequencyToValue(10000.0f);
+			Assert.Equal(10000.0f, CKT_Frequency.ConvertValueToFrequency(value));
+			Assert.Equal(value - 1, CKT_Frequency.ConvertFrequencyToValue(9999.0f));
+
+			short level = 12;
+			Assert.False(CKT_Ranges.InRange(ref level, (short)0, (short)10));
+			Assert.Equal(10, level);
+			int inside = 5;
+			Assert.True(CKT_Ranges.InRange(ref inside, 0, 10));
+			float below = -1.5f;
+			Assert.False(CKT_Ranges.InRange(ref below, 0.0f, 1.0f));
+			Assert.Equal(0.0f, below);
+		}
+	}
+}
