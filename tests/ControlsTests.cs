@@ -44,6 +44,12 @@ namespace Tests
 			public void Key(Keys key) { Message m = new Message(); ProcessCmdKey(ref m, key); }
 		}
 
+		/// <summary>A checked list box that can be sent command keys.</summary>
+		class CheckedListBox : CKT_ColouredCheckedListBox
+		{
+			public void Key(Keys key) { Message m = new Message(); ProcessCmdKey(ref m, key); }
+		}
+
 		[Fact]
 		public void SliderMovesByKeysAndDragAndReportsItsChannel()
 		{
@@ -114,6 +120,18 @@ namespace Tests
 				Assert.Equal(1, list.SelectedIndex);
 				list.Key(Keys.Down);
 				Assert.Equal(new string[] { "top", "bottom" }, ends.ToArray());
+
+				CheckedListBox checkedList = new CheckedListBox();
+				checkedList.Items.AddRange(new object[] { "a", "b" });
+				form.Controls.Add(checkedList);
+				checkedList.OnColouredListBox_OffTopOfList += () => ends.Add("checked top");
+				checkedList.OnColouredListBox_OffBottomOfList += () => ends.Add("checked bottom");
+				checkedList.SelectedIndex = 1;
+				checkedList.Key(Keys.Down);
+				checkedList.Key(Keys.Up);
+				checkedList.Key(Keys.Up);
+				Assert.Equal(0, checkedList.SelectedIndex);
+				Assert.Equal(new string[] { "top", "bottom", "checked bottom", "checked top" }, ends.ToArray());
 			}
 		}
 
@@ -142,6 +160,32 @@ namespace Tests
 				texts.Add(item.Text);
 			}
 			return texts.ToArray();
+		}
+
+		[Fact]
+		public void NavigationBarSelectsABandAndRunsAnIconsHandler()
+		{
+			using (Form form = new Form())
+			{
+				RenreVio.Controls.FastNavBar.CKT_FastNavPanel nav = new RenreVio.Controls.FastNavBar.CKT_FastNavPanel();
+				form.Controls.Add(nav);
+				nav.Initialize();
+				RenreVio.Controls.FastNavBar.CKT_IconPanel first = new RenreVio.Controls.FastNavBar.CKT_IconPanel();
+				RenreVio.Controls.FastNavBar.CKT_IconPanel second = new RenreVio.Controls.FastNavBar.CKT_IconPanel();
+				nav.AddBand("First", first, Color.Gray, Color.Black);
+				nav.AddBand("Second", second, Color.Gray, Color.Black);
+				string clicked = null;
+				second.AddIcon("Mixer", new Bitmap(32, 32), delegate { clicked = "Mixer"; });
+				form.Show();
+				List<int> selected = new List<int>();
+				nav.OnBandPanelClick += index => selected.Add(index);
+				MessageBoxes.Click(nav, "Second");
+				Assert.Equal(1, nav.SelectedBand);
+				Assert.Equal(new int[] { 1 }, selected.ToArray());
+				Control icon = MessageBoxes.Find<PictureBox>(second);
+				typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(icon, new object[] { EventArgs.Empty });
+				Assert.Equal("Mixer", clicked);
+			}
 		}
 
 		[Fact]

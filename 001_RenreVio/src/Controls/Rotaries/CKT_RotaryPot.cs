@@ -19,11 +19,11 @@ namespace RenreVio.Controls.Rotaries
 		/// </summary>
         private void ResetAll_Click(object sender, System.EventArgs e)
         {
-            #region if ( (0 <= m_ResetClickValue)&&(m_MaxNumberofClicks >= m_ResetClickValue) )
-            // The reset only acts when the stored reset value lies in 0 to MaxNumberofClicks
-            // inclusive, so an out-of-range reset value makes the menu item do nothing: no value
+            #region if ( (0 <= m_ResetClickValue)&&(m_MaxNumberofClicks > m_ResetClickValue) )
+            // The reset only acts when the stored reset value lies in 0 to MaxNumberofClicks-1,
+            // so an out-of-range reset value makes the menu item do nothing: no value
             // change and no events.
-            if ( (0 <= m_ResetClickValue)&&(m_MaxNumberofClicks >= m_ResetClickValue) )
+            if ( (0 <= m_ResetClickValue)&&(m_MaxNumberofClicks > m_ResetClickValue) )
             {
                 // The amount is worked out before the value is overwritten, and is the old value
                 // minus the reset value. For example, at 7 with a reset value of 3 the amount
@@ -40,7 +40,7 @@ namespace RenreVio.Controls.Rotaries
                 if (OnPotValueChangedAmount != null) OnPotValueChangedAmount (clicks);
                 if (OnIndexedPotValueChangedAmount != null) OnIndexedPotValueChangedAmount (m_PotIndex, clicks);
             }
-            #endregion // if ( (0 <= m_ResetClickValue)&&(m_MaxNumberofClicks >= m_ResetClickValue) )
+            #endregion // if ( (0 <= m_ResetClickValue)&&(m_MaxNumberofClicks > m_ResetClickValue) )
         }
 		#endregion // private void ResetAll_Click(object sender, System.EventArgs e)
         public event PotValueChanged            OnPotValueChanged;

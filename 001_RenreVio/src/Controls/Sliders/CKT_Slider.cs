@@ -91,9 +91,9 @@ namespace RenreVio.Controls.Sliders
 
 		private void ResetAll_Click(object sender, System.EventArgs e)
 		{
-			// Accepts 0 through MaxNumberofClicks inclusive; out-of-range reset values are ignored
-			// and nothing fires.
-			if ((0 <= m_ResetClickValue) && (m_MaxNumberofClicks >= m_ResetClickValue))
+			// Accepts 0 through MaxNumberofClicks-1; out-of-range reset values are ignored and
+			// nothing fires.
+			if ((0 <= m_ResetClickValue) && (m_MaxNumberofClicks > m_ResetClickValue))
 			{
 				this.ClickValue = m_ResetClickValue;
 				if (OnSliderValueChanged != null) OnSliderValueChanged(m_ClickValue);
