@@ -4,6 +4,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using RenreVio;
+using RenreVio.Controls.ContextMenus;
+using RenreVio.Controls.FastNavBar;
+using RenreVio.Controls.ListBoxes;
+using RenreVio.Controls.Passwords;
+using RenreVio.Controls.Rotaries;
+using RenreVio.Controls.Sliders;
 
 namespace ExampleAddIn
 {
@@ -35,7 +41,97 @@ namespace ExampleAddIn
 			Controls.Add(lblLevel);
 			Controls.Add(m_nudLevel);
 			m_FormState = new CKT_FormState(this);
+			AddLibraryControls();
 			UpdateMenuItems();
+		}
+
+		/// <summary>
+		/// The library's controls, each wired to show its last event in the window's status line.
+		/// </summary>
+		private void AddLibraryControls()
+		{
+			ClientSize = new Size(480, 330);
+			Label status = new Label();
+			status.Location = new Point(8, 300);
+			status.Size = new Size(460, 20);
+			CKT_Monitor monitor = new CKT_Monitor();
+			monitor.OnLevelChanged += delegate(int level) { status.Text = "Monitor level " + level; };
+			monitor.OnClipChanged += delegate(bool clip) { status.Text = "Monitor clip " + clip; };
+
+			CKT_Slider slider = new CKT_Slider();
+			slider.Bounds = new Rectangle(8, 40, 40, 200);
+			slider.Set_Images(Filled(40, 200, Color.Silver), Filled(40, 20, Color.DimGray));
+			slider.MaxNumberofClicks = 211;
+			slider.OnSliderValueChanged += delegate(int value) { status.Text = "Slider " + value + ": " + CKT_Frequency.ConvertValueToFrequency(value) + " Hz"; };
+
+			CKT_RotaryPot pot = new CKT_RotaryPot();
+			pot.Location = new Point(60, 40);
+			pot.Background = Filled(52, 53, Color.Silver);
+			pot.MaxNumberofClicks = 101;
+			pot.RotationDirection = ROTARYPOT_ROTATION_ID.UPDOWN_;
+			pot.OnPotValueChanged += delegate(int value) { monitor.Level = value; monitor.Clip = 90 < value; };
+
+			CKT_ColouredListbox list = new CKT_ColouredListbox();
+			list.Bounds = new Rectangle(130, 40, 100, 80);
+			list.Items.AddRange(new object[] { "Scene 1", "Scene 2", "Scene 3" });
+			list.OnColouredListBox_OffTopOfList += delegate { status.Text = "List: off the top"; };
+			list.OnColouredListBox_OffBottomOfList += delegate { status.Text = "List: off the bottom"; };
+
+			CKT_ColouredCheckedListBox checkedList = new CKT_ColouredCheckedListBox();
+			checkedList.Bounds = new Rectangle(130, 130, 100, 80);
+			checkedList.Items.AddRange(new object[] { "Mute 1", "Mute 2" });
+			checkedList.OnColouredListBox_OffTopOfList += delegate { status.Text = "Checked list: off the top"; };
+			checkedList.OnColouredListBox_OffBottomOfList += delegate { status.Text = "Checked list: off the bottom"; };
+
+			TextBox notes = new TextBox();
+			notes.Bounds = new Rectangle(130, 220, 100, 20);
+			CKT_CopyPasteContextMenu menu = new CKT_CopyPasteContextMenu();
+			menu.MenuOptions = MENUOPTIONS.ALL;
+			menu.OnCopy_Clicked += delegate { notes.Copy(); status.Text = "Copied"; };
+			menu.OnPaste_Clicked += delegate { notes.Paste(); status.Text = "Pasted"; };
+			menu.OnCut_Clicked += delegate { notes.Cut(); status.Text = "Cut"; };
+			menu.OnUndo_Clicked += delegate { notes.Undo(); status.Text = "Undone"; };
+			menu.OnRedo_Clicked += delegate { status.Text = "Redo"; };
+			notes.ContextMenu = menu;
+
+			Panel navHost = new Panel();
+			navHost.Bounds = new Rectangle(250, 40, 120, 200);
+			CKT_FastNavPanel nav = new CKT_FastNavPanel();
+			navHost.Controls.Add(nav);
+			nav.Dock = DockStyle.Fill;
+			nav.Initialize();
+			CKT_IconPanel icons = new CKT_IconPanel();
+			nav.AddBand("Tools", icons, Color.LightGray, Color.Black);
+			nav.OnBandPanelClick += delegate(int band) { status.Text = "Band " + band; };
+			icons.AddIcon("Password", new Bitmap(32, 32), delegate
+			{
+				using (CKT_ChangePassWord password = new CKT_ChangePassWord())
+				{
+					status.Text = (DialogResult.OK == password.ShowDialog(this)) ? "Password changed" : "Password unchanged";
+				}
+			});
+			icons.AddIcon("Message", new Bitmap(32, 32), delegate
+			{
+				using (CKT_ZMessageBox box = new CKT_ZMessageBox(KT_ErrorSeverity.ID_INFORMATION, "Level " + pot.ClickValue + "\nSlider " + slider.ClickValue, DEVICE_TYPE_NAME))
+				{
+					box.ShowDialog(this);
+				}
+			});
+
+			Controls.AddRange(new Control[] { status, slider, pot, list, checkedList, notes, navHost });
+		}
+
+		/// <summary>
+		/// A plain bitmap of one colour, standing in for the controls' artwork.
+		/// </summary>
+		private static Bitmap Filled(int Width, int Height, Color Colour)
+		{
+			Bitmap image = new Bitmap(Width, Height);
+			using (Graphics g = Graphics.FromImage(image))
+			{
+				g.Clear(Colour);
+			}
+			return image;
 		}
 
 		/// <summary>
