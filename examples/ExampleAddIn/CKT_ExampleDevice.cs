@@ -110,6 +110,13 @@ namespace ExampleAddIn
 					status.Text = (DialogResult.OK == password.ShowDialog(this)) ? "Password changed" : "Password unchanged";
 				}
 			});
+			icons.AddIcon("Firmware", new Bitmap(32, 32), delegate
+			{
+				using (RenreVio.FirmwareUpgrade.CKT_FirmwareUpgrade firmware = new RenreVio.FirmwareUpgrade.CKT_FirmwareUpgrade(theApplication))
+				{
+					firmware.ShowDialog(this);
+				}
+			});
 			icons.AddIcon("Message", new Bitmap(32, 32), delegate
 			{
 				using (CKT_ZMessageBox box = new CKT_ZMessageBox(KT_ErrorSeverity.ID_INFORMATION, "Level " + pot.ClickValue + "\nSlider " + slider.ClickValue, DEVICE_TYPE_NAME))

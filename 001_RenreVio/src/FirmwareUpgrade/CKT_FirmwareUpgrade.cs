@@ -155,8 +155,12 @@ namespace RenreVio.FirmwareUpgrade
 			}
 			else if("Norbevia" == ParentNodeName)
 			{
-				// m_NorbeviaTreeNode is never assigned in this class, so this branch dereferences
-				// null.
+				// The Norbevia node is made when its first page is added.
+				if(null == m_NorbeviaTreeNode)
+				{
+					m_NorbeviaTreeNode = new TreeNode("Norbevia");
+					m_treeConfig.Nodes.Add(m_NorbeviaTreeNode);
+				}
 				m_NorbeviaTreeNode.Nodes.Add(NewNode);
 			}
 			else

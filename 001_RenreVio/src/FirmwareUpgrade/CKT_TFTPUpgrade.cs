@@ -108,7 +108,10 @@ namespace RenreVio.FirmwareUpgrade
 					// tftp takes its arguments space-separated, so a long path with spaces would
 					// split; the short 8.3 form avoids that. The return value is not checked, so
 					// on failure the space-filled buffer is what gets sent.
-					GetShortPathName(m_txtFileName.Text, lpShortPath, iShortBufLen);
+					if (Environment.OSVersion.Platform == PlatformID.Unix)
+						lpShortPath = new StringBuilder(m_txtFileName.Text); // no kernel32 or 8.3 names here
+					else
+						GetShortPathName(m_txtFileName.Text, lpShortPath, iShortBufLen);
 
 					m_btCancel.Enabled = true;
 					InitialiseStatusBox();
