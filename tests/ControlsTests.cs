@@ -26,6 +26,7 @@ namespace Tests
 				MouseEventArgs e = new MouseEventArgs(button, 1, x, y, 0);
 				if (down) OnMouseDown(e); else OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
 			}
+			public void Release() { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)); }
 		}
 
 		/// <summary>A pot that can be sent keys and mouse events.</summary>
@@ -76,6 +77,28 @@ namespace Tests
 				Assert.Equal(0, slider.ClickValue);
 				Assert.Equal("channel 3 value 1", changes[1]);
 				Assert.Equal("value 0", changes[changes.Count - 2]);
+			}
+		}
+
+		[Fact]
+		public void LeftRightSliderDragsAndPutsTheCursorOnItsThumb()
+		{
+			using (Form form = new Form())
+			{
+				Slider slider = new Slider();
+				slider.SliderDirection = SLIDER_DIRECTION_ID.LEFTRIGHT;
+				slider.Bounds = new Rectangle(10, 10, 200, 30);
+				slider.Set_Images(new Bitmap(200, 30), new Bitmap(20, 30));
+				slider.MaxNumberofClicks = 19;
+				form.Controls.Add(slider);
+				form.Show();
+				slider.Mouse(MouseButtons.Left, 50, 15, true);
+				slider.Mouse(MouseButtons.None, 59, 15, false);
+				Assert.Equal(9, slider.ClickValue);
+				slider.Release();
+				Point thumb = slider.PointToScreen(new Point(90 + 10, 15));
+				Assert.Equal(thumb.X, Cursor.Position.X);
+				Assert.Equal(thumb.Y, Cursor.Position.Y);
 			}
 		}
 

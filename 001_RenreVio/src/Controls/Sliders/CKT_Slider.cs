@@ -342,9 +342,11 @@ namespace RenreVio.Controls.Sliders
 				// GetWindowRect gives screen coordinates, which Cursor.Position needs.
 				WinAPI.GetWindowRect (this.Handle, ref Rect);
 
-				// Puts the cursor back on the centre of the thumb, using the up/down thumb
-				// position.
+				// Puts the cursor back on the centre of the thumb, where the slider's direction
+				// draws it.
 				Point OriginalPoint = new Point (this.ClientRectangle.Left + (this.ClientRectangle.Width - m_thumbWidth)/2 + Rect.left + m_thumbWidth/2, m_MaxPixels - m_Percentage + Rect.top + m_thumbHeight/2);
+				if (SLIDER_DIRECTION_ID.LEFTRIGHT == m_SliderDirection)
+					OriginalPoint = new Point (m_MaxPixels - m_Percentage + Rect.left + m_thumbWidth/2, Rect.top + this.ClientRectangle.Height/2);
 				Cursor.Position = OriginalPoint;
 			}
 		}
