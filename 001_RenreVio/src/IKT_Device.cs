@@ -125,7 +125,6 @@ namespace RenreVio
 		bool AddDeviceType(IKT_DeviceType DeviceType);
 		bool RemoveDeviceType(IKT_DeviceType DeviceType);
 		bool DeviceTypeExist(string DeviceTypeName);
-		bool DeviceClassIDExist(string CLSID);
 		bool CreateDevice(string DeviceTypeName, out IKT_Device DeviceObject);
 	}
 }

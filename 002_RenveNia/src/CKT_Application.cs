@@ -224,7 +224,6 @@ namespace RenveNia
 			Text = "RenveNia";
 			ClientSize = new Size(800, 560);
 			StartPosition = FormStartPosition.CenterScreen;
-			IsMdiContainer = false;
 			Resize += new EventHandler(OnResize);
 			Move += new EventHandler(OnResize);
 		}

@@ -34,7 +34,6 @@ namespace RenreVioCommsLib
 	/// <summary>
 	/// Serial port settings: the port a comms device type chose.
 	/// </summary>
-	[ProgId("RenreVioCommsLib.CKT_SerialPortConfiguration")]
 	public class CKT_SerialPortConfiguration : IKT_PortConfiguration
 	{
 		public string PortName = "";

@@ -14,10 +14,6 @@ namespace RenreVio.Comms
 		private int m_Timeout = 10;
 		private int m_Repeats = 1;
 
-		public CKT_EthernetPing()
-		{
-		}
-
 		/// <summary>
 		/// How long each request waits for its reply, in tenths of a second.
 		/// </summary>

@@ -92,7 +92,6 @@ namespace RenreVio.Controls.Rotaries
 			if (NewValue != m_ClickValue)
 			{
 				int clicks = NewValue - m_ClickValue;
-				m_LastClickValue = m_ClickValue;
 				m_ClickValue = NewValue;
 				m_Angle = (int)(((float)m_ClickValue / (float)(m_MaxNumberofClicks - 1)) * (float)m_MaxAngle);
 				if (OnPotValueChanged != null) OnPotValueChanged(m_ClickValue);
