@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using RenreVio;
 using RenreVio.Controls.ContextMenus;
+using RenreVio.Controls.DataGrids;
 using RenreVio.Controls.ListBoxes;
 using RenreVio.Controls.Passwords;
 using RenreVio.Controls.Rotaries;
@@ -209,6 +212,61 @@ namespace Tests
 				typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(icon, new object[] { EventArgs.Empty });
 				Assert.Equal("Mixer", clicked);
 			}
+		}
+
+		[Fact]
+		public void ExampleDeviceGridReportsItsKeysKeepsItsCellsAndPaintsEachRowsPicture()
+		{
+			using (ExampleAddIn.CKT_ExampleDevice device = new ExampleAddIn.CKT_ExampleDevice())
+			{
+				device.Show();
+				CKT_DataGridEx grid = MessageBoxes.Find<CKT_DataGridEx>(device);
+				DataTable channels = (DataTable)grid.DataSource;
+				Func<string> status = () => MessageBoxes.Find<Label>(device, label => label.Text.StartsWith("Grid")).Text;
+				foreach (Keys key in new Keys[] { Keys.Space, Keys.Up, Keys.Down, Keys.Tab, Keys.Enter })
+				{
+					KeyDown(grid, key);
+					Assert.Equal("Grid key " + key, status());
+				}
+				KeyDown(grid, Keys.Left);
+				Assert.Equal("Grid key Enter", status());
+				Protected(grid, "ProcessCmdKey").Invoke(grid, new object[] { new Message(), Keys.Tab | Keys.Shift });
+				Assert.Equal("Grid: Reverse tab", status());
+
+				// Click the name cell, put text into its column's edit box as typing would, and move on.
+				Rectangle name = grid.GetCellBounds(0, 0);
+				MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, name.X + name.Width / 2, name.Y + name.Height / 2, 0);
+				Protected(grid, "OnMouseDown").Invoke(grid, new object[] { click });
+				Protected(grid, "OnMouseUp").Invoke(grid, new object[] { click });
+				((DataGridTextBoxColumn)grid.TableStyles[0].GridColumnStyles["Name"]).TextBox.Text = "typed";
+				grid.CurrentCell = new DataGridCell(1, 0);
+				Assert.Equal("Input 1", channels.Rows[0]["Name"]);
+
+				using (Bitmap painted = new Bitmap(grid.Width, grid.Height))
+				{
+					grid.DrawToBitmap(painted, new Rectangle(Point.Empty, grid.Size));
+					Func<int, Color> picture = row =>
+					{
+						Rectangle cell = grid.GetCellBounds(row, 2);
+						return painted.GetPixel(cell.X + cell.Width / 2, cell.Y + cell.Height / 2);
+					};
+					Assert.True((bool)channels.Rows[1]["Mute"]);
+					Assert.NotEqual(picture(0), picture(1));
+					Assert.Equal(picture(0), picture(2));
+				}
+			}
+		}
+
+		/// <summary>A key pressed while the control has the focus, as the message loop hands it on.</summary>
+		static void KeyDown(Control control, Keys key)
+		{
+			Message down = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+			control.PreProcessMessage(ref down);
+		}
+
+		static MethodInfo Protected(Control control, string name)
+		{
+			return control.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
 		}
 
 		[Fact]

@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using RenreVio;
 using RenreVio.Controls.ContextMenus;
+using RenreVio.Controls.DataGrids;
 using RenreVio.Controls.FastNavBar;
 using RenreVio.Controls.ListBoxes;
 using RenreVio.Controls.Passwords;
@@ -50,7 +52,7 @@ namespace ExampleAddIn
 		/// </summary>
 		private void AddLibraryControls()
 		{
-			ClientSize = new Size(480, 330);
+			ClientSize = new Size(640, 330);
 			Label status = new Label();
 			status.Location = new Point(8, 300);
 			status.Size = new Size(460, 20);
@@ -125,7 +127,38 @@ namespace ExampleAddIn
 				}
 			});
 
-			Controls.AddRange(new Control[] { status, slider, pot, list, checkedList, notes, navHost });
+			DataTable channels = new DataTable("Channels");
+			channels.Columns.Add("Name", typeof(string));
+			channels.Columns.Add("Mute", typeof(bool));
+			// The picture column needs a mapping of its own; it shows the mute flag.
+			channels.Columns.Add("State", typeof(bool), "Mute");
+			channels.Rows.Add("Input 1", false);
+			channels.Rows.Add("Input 2", true);
+			channels.Rows.Add("Output", false);
+			ImageList muteImages = new ImageList();
+			muteImages.Images.Add(Filled(16, 16, Color.LimeGreen));
+			muteImages.Images.Add(Filled(16, 16, Color.Red));
+			DataGridTableStyle channelStyle = new DataGridTableStyle();
+			channelStyle.MappingName = channels.TableName;
+			CKT_DataGridColumn_NoEditTextBox nameColumn = new CKT_DataGridColumn_NoEditTextBox();
+			nameColumn.MappingName = "Name";
+			nameColumn.HeaderText = "Channel";
+			CKT_DataGridNoEditBoolColumn muteColumn = new CKT_DataGridNoEditBoolColumn();
+			muteColumn.MappingName = "Mute";
+			muteColumn.HeaderText = "Mute";
+			CKT_DataGridImageColumn pictureColumn = new CKT_DataGridImageColumn(muteImages, delegate(int row) { return (bool)channels.DefaultView[row]["Mute"] ? 1 : 0; });
+			pictureColumn.MappingName = "State";
+			pictureColumn.HeaderText = "State";
+			pictureColumn.Width = 40;
+			channelStyle.GridColumnStyles.AddRange(new DataGridColumnStyle[] { nameColumn, muteColumn, pictureColumn });
+			CKT_DataGridEx grid = new CKT_DataGridEx();
+			grid.Bounds = new Rectangle(380, 40, 250, 120);
+			grid.TableStyles.Add(channelStyle);
+			grid.DataSource = channels;
+			grid.OnInterestingKeysPressed += delegate(Keys key) { status.Text = "Grid key " + key; };
+			grid.OnReverseTab += delegate { status.Text = "Grid: Reverse tab"; };
+
+			Controls.AddRange(new Control[] { status, slider, pot, list, checkedList, notes, navHost, grid });
 		}
 
 		/// <summary>
