@@ -112,7 +112,6 @@ namespace Tests
 				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, LastPort(restarted).CommsPortType);
 				restarted.Close();
 			}
-			File.Delete(settings);
 		}
 			[Fact]
 		public void DetectDevicesFindsAndNamesTheUnit()
@@ -198,7 +197,6 @@ namespace Tests
 				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, LastPort(app).CommsPortType);
 				app.Close();
 			}
-			File.Delete(Path.Combine(BaseDir, "ElgarComms.XML"));
 		}
 	}
 }

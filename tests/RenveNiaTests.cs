@@ -37,6 +37,8 @@ namespace Tests
 		{
 			Application.ThreadException -= IgnorePaintFailure;
 			File.WriteAllText(m_Config, m_SavedConfig);
+			// The comms manager keeps its ports beside the program; a later run starts without them.
+			File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ElgarComms.XML"));
 			Directory.Delete(m_Dir, true);
 		}
 
