@@ -23,8 +23,7 @@ namespace RenreVio
 
 		/// <summary>
 		/// If the device's Clone throws, the copy gets no device, but the finally block still
-		/// copies the other fields. Address and position are not copied, so the copy holds -1 for
-		/// both.
+		/// copies the other fields, address and position included.
 		/// </summary>
 		public IKT_DevicePortConfiguration Clone()
 		{
@@ -56,6 +55,8 @@ namespace RenreVio
 				cp.m_DeviceType = (string)this.DeviceType.Clone();
 				cp.m_UnitName = (string)this.UnitName.Clone();
 				cp.m_bValidPort = this.m_bValidPort;
+				cp.m_UnitAddress = this.m_UnitAddress;
+				cp.m_UnitPosition = this.m_UnitPosition;
 			}
 			return cp;
 		}
@@ -70,9 +71,8 @@ namespace RenreVio
 			}
 			set
 			{
-				// The old list is cleared before it is replaced, so anyone else holding that list
-				// sees it emptied.
-				this.m_CommsDeviceTypes.Clear();
+				// The old list is only let go, so anyone else holding it, or a caller handing the
+				// same list back, keeps its entries.
 				m_CommsDeviceTypes = null;
 				m_CommsDeviceTypes = value;
 			}

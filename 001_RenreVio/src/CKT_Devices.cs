@@ -240,7 +240,10 @@ namespace RenreVio
 					}
 					// Subscribers are told before the device leaves the list, so they can still
 					// find it.
-					OnRemoveDevice(ClosingDevice);
+					if (OnRemoveDevice != null)
+					{
+						OnRemoveDevice(ClosingDevice);
+					}
 					m_arrDeviceList.Remove(ClosingDevice);
 					if (ClosingDevice is Form)
 					{

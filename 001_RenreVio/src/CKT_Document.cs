@@ -427,7 +427,10 @@ namespace RenreVio
 					
 					// close all the devices in the document
 					m_DeviceList.CloseAll();
-					m_DocumentCloseHandlers(this);  while(m_DocumentCloseHandlers != null);
+					if (m_DocumentCloseHandlers != null)
+					{
+						m_DocumentCloseHandlers(this);
+					}
 
 					if (m_appTheApp != null) 
 					{
@@ -702,8 +705,12 @@ namespace RenreVio
 					thePropertyFile.WriteEndElement();
 					thePropertyFile.WriteEndDocument();
 
-					m_bIsDirty = false;
-					m_DeviceList.IsDirty = false;
+					// A failed write keeps the document dirty, so closing it still asks to save.
+					if (fileOK)
+					{
+						m_bIsDirty = false;
+						m_DeviceList.IsDirty = false;
+					}
 					m_appTheApp.UpdateRecentFileList(m_sDocumentName);
 					((Form)m_appTheApp).Text = m_sDocumentName;
 				}

@@ -110,8 +110,12 @@ namespace RenreVio
 					m_Parent = null;
 				}
 				
-				// A null value throws on the next line, after the old form was already released.
+				// A null value only releases the old form.
 				m_Parent = value;
+				if (null == m_Parent)
+				{
+					return;
+				}
 
 				m_normalWidth = m_Parent.Width;
 				m_normalHeight = m_Parent.Height;
@@ -163,8 +167,13 @@ namespace RenreVio
 		///<remarks>If the user forgets to Unsubscribe before form destruction!</remarks>
 		private void OnClosing(System.Object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			// A close that another handler cancelled leaves the form open, so it is still followed.
 			// After closing, m_Parent is null and handlers are gone, but the stored values are
 			// kept for WriteXML.
+			if (e.Cancel)
+			{
+				return;
+			}
 			UnSubscribeFormEvents();
 			m_Parent = null;
 		}

@@ -320,11 +320,12 @@ namespace RenreVio
                 }
                 // Called directly so the edit panel is filled even when SelectedIndex did not
                 // change, because setting the same index raises no event. Any exception from
-                // loading is swallowed here.
+                // loading is reported here.
                 this.m_cbPortType_SelectedIndexChanged ( null,null);
             }
-            catch (Exception )
+            catch (Exception ex)
             {                
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Error Loading Port");
             }
         }
 
@@ -869,6 +870,8 @@ namespace RenreVio
                     // Handle Class version 
                     if ( nClassVersion <= mk_nClassVersion )
                     {                        
+                        // True unless the saved type cannot be created below.
+                        bStatus = true;
                         // Check for empty port
                         if ( xmlFileReader.IsStartElement("EmptyPort"))
                         {
@@ -985,7 +988,6 @@ namespace RenreVio
 
                         // End Element
                         xmlFileReader.Read();
-                        bStatus = true;
                     }
                     else
                     {
@@ -1061,13 +1063,13 @@ namespace RenreVio
                 ArrayList CopyDeviceTypes = new ArrayList();
                 foreach ( object loopVariable in m_arrCommsDeviceTypeList )
                 {
-                    if ( m_CommsDevice is RenreVioCommsLib.IKT_CommsDevice )
+                    if ( loopVariable is IKT_CommsDeviceType )
                     {
-                        CopyDeviceTypes.Add(((RenreVioCommsLib.IKT_CommsDevice)m_CommsDevice).Clone()                    );
+                        CopyDeviceTypes.Add(((IKT_CommsDeviceType)loopVariable).Clone()                    );
                     }
-                    else if ( m_CommsDevice is IKT_ManagedCommsDevice )
+                    else if ( loopVariable is IKT_CommsDeviceType2 )
                     {
-                        CopyDeviceTypes.Add(((IKT_ManagedCommsDevice)m_CommsDevice).Clone()                    );
+                        CopyDeviceTypes.Add(((IKT_CommsDeviceType2)loopVariable).Clone()                    );
                     }                
                 }
                 // Must be set before Initialise below, because the setter branches on whether a

@@ -529,11 +529,12 @@ namespace RenreVio
 
 
 		/// <summary>
-		/// Calls made through IDisposable, including a using block, land here and release nothing.
-		/// Calling Dispose() on the form reference runs the Dispose(bool) cleanup.
+		/// Calls made through IDisposable, including a using block, run the same Dispose(bool)
+		/// cleanup as calling Dispose() on the form reference.
 		/// </summary>
 		void IDisposable.Dispose()
 		{
+			Dispose();
 		}
 
         private void CKT_SceneManagerBase_Resize(object sender, System.EventArgs e)

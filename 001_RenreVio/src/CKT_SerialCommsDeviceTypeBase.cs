@@ -157,7 +157,9 @@ namespace RenreVio
 				}
 				else
 				{
+					// A port assigned here is a valid one, whatever was selected before.
 					m_sComPort = value;
+					m_bInvalid = false;
 				}
 
 				// Every assignment notifies the derived class, including reads from XML.
@@ -233,8 +235,7 @@ namespace RenreVio
 
 		public bool ReadXML(XmlReader xmlFileReader)
 		{
-			// Starts true, so a failure before DerivedReadXML runs is logged but still reported as
-			// success.
+			// A failure before or in DerivedReadXML is logged and reported as false.
 			bool bResult = true;
 
 			try
@@ -249,6 +250,7 @@ namespace RenreVio
 			catch (Exception e)
 			{
 				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_EXCEPTION, e.Message, "Reading File", "DeviceType.ReadXML", "RenreVio");
+				bResult = false;
 			}
 
 			return bResult;

@@ -72,8 +72,10 @@ namespace RenreVio
 			try
 			{
 				// The cast relies on the COM seek origins 0, 1 and 2 matching SeekOrigin Begin,
-				// Current and End. plibNewPosition is never written.
-				m_MemoryStream.Seek(dlibMove, (System.IO.SeekOrigin)dwOrigin); 
+				// Current and End. The new position goes to plibNewPosition when one is given.
+				Int64 newPosition = m_MemoryStream.Seek(dlibMove, (System.IO.SeekOrigin)dwOrigin); 
+				if (IntPtr.Zero != plibNewPosition)
+					System.Runtime.InteropServices.Marshal.WriteInt64(plibNewPosition, newPosition);
 			}
 			catch (System.Exception ex)
 			{
@@ -104,8 +106,11 @@ namespace RenreVio
 		{
 			try
 			{
-				// Writes cb bytes from the start of pv. pcbWritten is never written.
+				// Writes cb bytes from the start of pv, and the count to pcbWritten when one is
+				// given.
 				m_MemoryStream.Write( pv, 0, cb );
+				if (IntPtr.Zero != pcbWritten)
+					System.Runtime.InteropServices.Marshal.WriteInt32(pcbWritten, cb);
 			}
 			catch (System.Exception ex)
 			{
@@ -172,9 +177,11 @@ namespace RenreVio
 		{
 			try
 			{
-				// The byte count returned by Read is discarded, and pcbRead is never written. At
-				// the end of the data, the rest of pv is left unchanged.
-				m_MemoryStream.Read(pv,0,cb); 
+				// The byte count read goes to pcbRead when one is given. At the end of the data,
+				// the rest of pv is left unchanged.
+				Int32 bytesRead = m_MemoryStream.Read(pv,0,cb); 
+				if (IntPtr.Zero != pcbRead)
+					System.Runtime.InteropServices.Marshal.WriteInt32(pcbRead, bytesRead);
 			}
 			catch (System.Exception ex)
 			{
@@ -227,10 +234,10 @@ namespace RenreVio
 
                 return(m_MemoryStream.GetBuffer() ) ; }
 			set { 
-					// Flush does not empty a MemoryStream. The value is written at the current
-					// position, so only on a fresh stream does it become the whole content. A null
-					// value throws.
+					// Flush does not empty a MemoryStream, so the length is cut to nothing first and
+					// the value becomes the whole content. A null value throws.
 					m_MemoryStream.Flush();
+					m_MemoryStream.SetLength(0);
 					m_MemoryStream.Write(value,0,value.Length);
 					// Rewinds so a following Load reads from the first byte.
 					m_MemoryStream.Position = 0;				// Move back to strat of the data please
@@ -255,6 +262,7 @@ namespace RenreVio
         public void SetCOMData(Byte[] COMData)
         {
             m_MemoryStream.Flush();
+            m_MemoryStream.SetLength(0);
             m_MemoryStream.Write(COMData, 0, COMData.Length);
             m_MemoryStream.Position = 0;				// Move back to strat of the data please
         }

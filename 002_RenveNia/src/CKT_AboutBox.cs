@@ -340,7 +340,10 @@ namespace RenveNia
             }
             // The Bitmap copy is taken so the image no longer needs the stream, which is closed
             // straight after.
-            piccyBox.BackgroundImage = new Bitmap(Image.FromStream(stmTitleImage));
+            using (Image imgTitle = Image.FromStream(stmTitleImage))
+            {
+                piccyBox.BackgroundImage = new Bitmap(imgTitle);
+            }
             stmTitleImage.Close();
             stmTitleImage = null; //remove the reference to the stream as it takes a lot of memory to keep it open.
         }//CfrmAboutBox_Load

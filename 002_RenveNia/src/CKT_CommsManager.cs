@@ -864,12 +864,15 @@ namespace RenveNia
             try
             {
                 // Cancel undoes the session in this order: deleted ports are put back, added ports
-                // are taken out, then each remaining port restores the state stored by OnPageLoad.
+                // are taken out and disposed, then each remaining port restores the state stored by OnPageLoad.
                 foreach (CKT_Port port in m_arrDeletedPorts)
                     m_arrSystemPorts.Add(port);
                 m_arrDeletedPorts.Clear();
                 foreach (CKT_Port port in m_arrAddedPorts)
+                {
                     m_arrSystemPorts.Remove(port);
+                    port.Dispose();
+                }
                 m_arrAddedPorts.Clear();
                 foreach (CKT_Port port in m_arrSystemPorts)
                     port.RestoreState();

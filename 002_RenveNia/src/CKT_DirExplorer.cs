@@ -289,6 +289,9 @@ namespace RenveNia
 				}
 			
 				m_sDirectoryPath = build.ToString();
+				// A drive right under the root is its full root path, such as "C:\" or "/".
+				if(m_RootNode == m_DirTreeView.SelectedNode.Parent)
+					m_sDirectoryPath = m_DirTreeView.SelectedNode.Tag.ToString();
 
 			}
 	

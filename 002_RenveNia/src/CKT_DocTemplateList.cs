@@ -287,7 +287,8 @@ namespace RenveNia
 									
 					string sResourcePath1 = "RenveNia.DefaultFile.bmp";
 					System.IO.Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream(sResourcePath1);
-					using(Bitmap NoBitMap = new Bitmap(Image.FromStream(s)))
+					using(Image LoadedBitMap = Image.FromStream(s))
+					using(Bitmap NoBitMap = new Bitmap(LoadedBitMap))
 					{
 						// The image is cloned before the using block disposes the loaded copy, so
 						// the image list keeps a bitmap that is still usable.
@@ -413,9 +414,29 @@ namespace RenveNia
 		{
 			if(m_DocTemplateList.Contains(Template))
 			{
-				// Only the list entry is removed; the menu item, list view item, image and file
-				// filter entry stay, so GetIndex and the filter indexes no longer line up.
+				// The menu item, list view item, image and file filter entry, each added in
+				// template order, go with the template, so GetIndex and the filter indexes still
+				// line up.
+				int nIndex = m_DocTemplateList.IndexOf(Template);
 				m_DocTemplateList.Remove(Template);
+				MenuItem mnFile;
+				if(m_appTheApp.GetMenuItem(KT_AppMenuItem.NewFile, out mnFile))
+				{
+					mnFile.MenuItems.RemoveAt(nIndex);
+				}
+				int nImage = lstDocTypes.Items[nIndex].ImageIndex;
+				lstDocTypes.Items.RemoveAt(nIndex);
+				m_ImageList.Images.RemoveAt(nImage);
+				foreach(ListViewItem lstItem in lstDocTypes.Items)
+				{
+					if(lstItem.ImageIndex > nImage)
+						lstItem.ImageIndex--;
+				}
+				m_sFileFilter = "";
+				for(int i = 0; i < m_DocTemplateList.Count; i++)
+				{
+					m_sFileFilter += (0 < i ? "|" : "") + ((IKT_DocumentTemplate)m_DocTemplateList[i]).FileFilter;
+				}
 			}
 		}
 

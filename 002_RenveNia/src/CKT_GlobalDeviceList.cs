@@ -297,7 +297,7 @@ namespace RenveNia
 			Cursor.Show();
 			bool bCreated = true;
 			DeviceObject = null;
-			// The result depends only on whether the name is registered; DeviceObject is the
+			// True when the name is registered and its device is created; DeviceObject is the
 			// created instance.
 			bCreated = DeviceTypeExist(DeviceTypeName);
 		
@@ -307,17 +307,17 @@ namespace RenveNia
 				{
 					if(DeviceTypeName == curDeviceType.DeviceTypeName)
 					{
-						//Now create the device.
-						Type myAssemblyType = CKT_StaticFunctions.GetTypeFromProgID(curDeviceType.ClassID);
-						DeviceObject = (IKT_Device)Activator.CreateInstance(myAssemblyType);
+						//Now create the device; a class that cannot be created is reported there.
+						object newDevice;
+						bCreated = CreateNewDevice(curDeviceType, out newDevice);
+						DeviceObject = (IKT_Device)newDevice;
 
 						break;
 					}
 				}
 			}
 
-			// The cursor is restored only on this normal path; an exception from creation leaves
-			// the wait cursor showing.
+			// Creation reports its own failures, so the cursor is always restored here.
 			Cursor.Current = Cursors.Default;
 			Cursor.Hide();
 			Cursor.Show();
@@ -334,9 +334,21 @@ namespace RenveNia
 			
 			if(m_GlobalDeviceList.Contains(DeviceType))
 			{
-				// Only the list entry is removed; any Insert Devices menu item for the type stays,
-				// and clicking it no longer finds the type.
+				// The type's Insert Devices menu item goes with it.
 				m_GlobalDeviceList.Remove(DeviceType);
+				MenuItem mnuDevices;
+				if(m_appTheApp.GetMenuItem(KT_AppMenuItem.InsertDevices, out mnuDevices))
+				{
+					foreach(MenuItem miDevice in mnuDevices.MenuItems)
+					{
+						if(miDevice is DeviceMenuItem.CKT_AddDeviceMenuItem && DeviceType.DeviceTypeName == miDevice.Text)
+						{
+							mnuDevices.MenuItems.Remove(miDevice);
+							miDevice.Dispose();
+							break;
+						}
+					}
+				}
 			}
 			return true;
 		}

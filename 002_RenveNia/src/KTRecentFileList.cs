@@ -123,11 +123,13 @@ namespace RenveNia
     
         public void Initialise(CKT_Application Application)
         {
-            // Re-initialising detaches the close handler from the previous application so it is
-            // not saved twice.
+            // Re-initialising detaches the close and count handlers from the previous application so
+            // it is not saved twice and its configuration does not keep calling this list.
             if( null != m_appTheApp)
             {
                 m_appTheApp.OnClose -= new CloseApp(OnCloseHandler);
+                if( m_appTheApp.SystemConfig is IKT_SystemConfig_Events )
+                    ((IKT_SystemConfig_Events)m_appTheApp.SystemConfig).OnRecentFileCountChanged -= new RecentFileCountChanged( ListCountChanged );
                 m_appTheApp = null;
             }
 

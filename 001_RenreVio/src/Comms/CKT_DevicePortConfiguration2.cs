@@ -27,8 +27,8 @@ namespace RenreVio.Comms
 
         /// <summary>
         /// If the device's Clone throws, the copy gets no device, but the finally block still
-        /// copies the other fields. The offline flag, address and position are not copied, so the
-        /// copy starts offline with -1 for both.
+        /// copies the other fields, address and position included. The offline flag is not
+        /// copied, so the copy starts offline.
         /// </summary>
         public IKT_DevicePortConfiguration2 Clone()
         {
@@ -60,6 +60,8 @@ namespace RenreVio.Comms
                 cp.m_DeviceType = (string)this.DeviceType.Clone();
                 cp.m_UnitName = (string)this.UnitName.Clone();
                 cp.m_bValidPort = this.m_bValidPort;
+                cp.m_UnitAddress = this.m_UnitAddress;
+                cp.m_UnitPosition = this.m_UnitPosition;
             }
             return cp;
         }
@@ -74,9 +76,8 @@ namespace RenreVio.Comms
             }
             set
             {
-                // The old list is cleared before it is replaced, so another holder of it sees it
-                // emptied. If null was stored by an earlier set, this Clear throws.
-                m_CommsDeviceTypes.Clear();
+                // The old list is only let go, so another holder of it, or a caller handing the
+                // same list back, keeps its entries.
                 m_CommsDeviceTypes = null;
                 m_CommsDeviceTypes = value;
             }

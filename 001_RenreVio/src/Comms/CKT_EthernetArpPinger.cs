@@ -76,7 +76,10 @@ namespace RenreVio.Comms
                         sb.Append(string.Format("SubNet = {0}", strSubnet));
                     }
                 }
+                adapter.Dispose();
             }
+            adapters.Dispose();
+            searcher.Dispose();
             return sb.ToString();
         }
     }

@@ -74,10 +74,14 @@ namespace RenreVio.DeviceMenuItem
 			CKT_AddMultipleDevices MultipleNumber = new CKT_AddMultipleDevices();
 			try
 			{
-				// Both headroom values can be zero or negative; the dialog then offers no choices
-				// and nothing is added.
+				// Both headroom values can be zero or negative; then no dialog is shown and nothing
+				// is added.
 				short NoOfDevicesLeft	=(short)(32-((IKT_Document3)m_appTheApp.ActiveDocument).DeviceCount);
 				short NoOfInstancesLeft =(short)((short)m_MaxInstance-((IKT_Document3)m_appTheApp.ActiveDocument).DeviceTypeInstanceCount(Text));
+				if(0 >= NoOfDevicesLeft || 0 >= NoOfInstancesLeft)
+				{
+					return;
+				}
 
 				// Offer the smaller headroom. For example, 20 devices in the document and 5 of 8
 				// instances of this type give min(12, 3) = 3.

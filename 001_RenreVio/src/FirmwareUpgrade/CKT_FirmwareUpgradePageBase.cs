@@ -143,7 +143,7 @@ namespace RenreVio.FirmwareUpgrade
 			this.m_txtFileName.TabIndex = 1;
 			this.m_txtFileName.Text = "";
 			this.m_ToolTips.SetToolTip(this.m_txtFileName, "Enter the File to Upgrade the device(s) with.");
-			this.m_txtFileName.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.m_txtFileName_KeyPress);
+			this.m_txtFileName.TextChanged += new System.EventHandler(this.m_txtFileName_TextChanged);
 			this.m_txtFileName.Leave += new System.EventHandler(this.m_txtFileName_Leave);
 			// 
 			// m_btProgram
@@ -533,7 +533,7 @@ namespace RenreVio.FirmwareUpgrade
 
 
 
-		protected void m_txtFileName_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		protected void m_txtFileName_TextChanged(object sender, System.EventArgs e)
 		{
 			m_bValidateFilePath = true;
 		}
@@ -567,7 +567,7 @@ namespace RenreVio.FirmwareUpgrade
 					}
 				}
 			}
-			// Cleared on every exit so the next Leave validates only if the user has typed again.
+			// Cleared on every exit so the next Leave validates only if the text has changed again.
 			m_bValidateFilePath = false;
 		}
 

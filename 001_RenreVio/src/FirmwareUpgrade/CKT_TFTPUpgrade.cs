@@ -105,13 +105,12 @@ namespace RenreVio.FirmwareUpgrade
 					//get the Short filename value						
 					StringBuilder lpShortPath = new StringBuilder("                                                                                                                                                                                                      "); //provide enough room for the filename - well over 80 will be needed!
 					int iShortBufLen = 200;
-					// tftp takes its arguments space-separated, so a long path with spaces would
-					// split; the short 8.3 form avoids that. The return value is not checked, so
-					// on failure the space-filled buffer is what gets sent.
+					// tftp takes its arguments space-separated, so the path is sent in quotes; the
+					// short 8.3 form is used where there is one, and the long name otherwise.
 					if (Environment.OSVersion.Platform == PlatformID.Unix)
 						lpShortPath = new StringBuilder(m_txtFileName.Text); // no kernel32 or 8.3 names here
-					else
-						GetShortPathName(m_txtFileName.Text, lpShortPath, iShortBufLen);
+					else if (0 == GetShortPathName(m_txtFileName.Text, lpShortPath, iShortBufLen))
+						lpShortPath = new StringBuilder(m_txtFileName.Text);
 
 					m_btCancel.Enabled = true;
 					InitialiseStatusBox();
@@ -134,7 +133,7 @@ namespace RenreVio.FirmwareUpgrade
 					StringBuilder psArguments = new StringBuilder("-i ");
 					psArguments.Append(m_IpAddressBox.Text);
 					psArguments.Append(" PUT ");
-					psArguments.Append(lpShortPath.ToString());
+					psArguments.Append("\"" + lpShortPath.ToString() + "\"");
 					psArguments.Append(" X2");
 
 					UpdateStatus("Preparing to send File");

@@ -48,14 +48,14 @@ namespace RenreVio.GroupManager
 					xmlFileReader.Read(); // Move off header node
 					
 					// Read in GroupManagers
+					retVal = true;
 					foreach(IKT_GroupManager theManager in m_GroupManagers)
 					{
 						// Children are read back in the order they were registered, so
 						// registration order must match the order used when the file was written.
-						// Their return values are ignored.
-						theManager.ReadXML(xmlFileReader);
+						// One that fails makes the whole read fail.
+						retVal = theManager.ReadXML(xmlFileReader) && retVal;
 					}
-					retVal = true;
 				}				
 			}
 			catch(Exception ex)

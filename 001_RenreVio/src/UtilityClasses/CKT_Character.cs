@@ -10,11 +10,11 @@ namespace RenreVio.UtilityClasses
 	public abstract class CKT_Character
 	{
         /// <summary>
-        /// The patterns are not anchored, so one matching character anywhere is enough. Example:
-        /// "a1" passes both IsNumeric and IsAlpha.
+        /// The patterns are anchored, so every character must match. Example: "a1" passes
+        /// neither IsNumeric nor IsAlpha.
         /// </summary>
-        private static Regex NumericPattern = new Regex("[0-9]");
-        private static Regex AlphabeticPattern = new Regex("[a-zA-Z]");
+        private static Regex NumericPattern = new Regex("^[0-9]+$");
+        private static Regex AlphabeticPattern = new Regex("^[a-zA-Z]+$");
 
 		public static bool IsNumeric(System.Object value){
           try{

@@ -43,9 +43,11 @@ namespace RenreVio.UtilityClasses
 			{
 				Thread.Sleep(m_SleepTime);
 
-				// Actual the calling of the app for an update
-				if(Elapsed != null)
-					Elapsed(); 
+				// Actual the calling of the app for an update, through a copy that another thread
+				// cannot empty between the test and the call
+				TimerDelagate elapsed = Elapsed;
+				if(elapsed != null)
+					elapsed(); 
 			}
 		}
 

@@ -23,9 +23,8 @@ namespace RenveNia.CommsManager
         {
             try
             {
-                // The upper bound excludes the last list row, so a selection there is never
-                // unselected here.
-                if ((SelectedRow > -1) && (SelectedRow < (source.List.Count - 1)))
+                // Any row still in the list, the last one included, is unselected here.
+                if ((SelectedRow > -1) && (SelectedRow < source.List.Count))
                 {
                     this.DataGridTableStyle.DataGrid.UnSelect(SelectedRow);
                 }

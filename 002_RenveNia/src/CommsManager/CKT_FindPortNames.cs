@@ -91,7 +91,9 @@ namespace RenveNia.CommsManager
 
                 m_EthernetNamesWorkerThread = null;
 
+                m_EventStopThread.Close();
                 m_EventStopThread = null;
+                m_EventThreadStopped.Close();
                 m_EventThreadStopped = null;
             }
             base.Dispose(disposing);
@@ -325,6 +327,8 @@ namespace RenveNia.CommsManager
                     // Enable the port enumerators when thread is not running
                     m_lbxComPorts.Enabled = true;
                     m_lbxEthernetPorts.Enabled = true;
+                    // Nothing was prepared, so no search is started.
+                    return;
                 }
                 // -----------------------------------
                 // Start Ethernet Worker Thread
@@ -338,18 +342,21 @@ namespace RenveNia.CommsManager
         }
         private void WorkerFindNames()
         {
-            // Runs on the worker thread yet sets the progress bar and status bar directly rather
-            // than through the delegates.
+            // Runs on the worker thread, so the progress bar and status bar are set on the form's
+            // thread through BeginInvoke.
             ArrayList Ports = m_EthernetPortEnumerator.GetPortList(true);  // Sorted
             ArrayList DeviceTypeList = ((CKT_Application)m_frmParent.theApplication).AddIns.Items;
 
-            m_Progressbar.Value = 5;
-            m_Progressbar.Step = 5;
-            // Step is 5, so the maximum counts one step per plug-in per port plus extra steps;
-            // e.g. 3 plug-ins and 4 ports give (12 + 3 + 1) * 5 = 80.
-            m_Progressbar.Maximum = ((DeviceTypeList.Count * Ports.Count) + DeviceTypeList.Count + 1) * 5;
+            BeginInvoke(new MethodInvoker(delegate
+            {
+                m_Progressbar.Value = 5;
+                m_Progressbar.Step = 5;
+                // Step is 5, so the maximum counts one step per plug-in per port plus extra steps;
+                // e.g. 3 plug-ins and 4 ports give (12 + 3 + 1) * 5 = 80.
+                m_Progressbar.Maximum = ((DeviceTypeList.Count * Ports.Count) + DeviceTypeList.Count + 1) * 5;
+            }));
 
-            UpdateStatusBar("Finding Port Names");
+            BeginInvoke(m_DelegateUpdateStatusBar, new object[] { "Finding Port Names" });
             if (m_EthernetNamesWorkerThread != null)
             {
                 m_EthernetNamesWorkerThread = null;
@@ -366,7 +373,7 @@ namespace RenveNia.CommsManager
             }
             else
             {
-                ThreadFinished();
+                BeginInvoke(m_DelegateThreadFinished);
             }
         }       
 
@@ -479,7 +486,9 @@ namespace RenveNia.CommsManager
                     {
                         string s;
                         // Each item is replaced in place at the same index, so the loop count is
-                        // unchanged and no item is skipped.
+                        // unchanged and no item is skipped. Sorting is off while it is done, or the
+                        // insert would put the name where it sorts.
+                        m_lbxEthernetPorts.Sorted = false;
                         for (int i = 0; i < m_lbxEthernetPorts.Items.Count; i++)
                         {
                             s = (string)m_lbxEthernetPorts.Items[i];

@@ -61,7 +61,8 @@ namespace RenveNia.SplashScreen
 				// The resource stream is null if the name does not match, and the catch below then
 				// leaves the form without a background.
 				System.IO.Stream imageStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("RenveNia.images.splash.png");
-				using ( Bitmap bmp = new Bitmap(System.Drawing.Image.FromStream(imageStream)))
+				using ( System.Drawing.Image loaded = System.Drawing.Image.FromStream(imageStream))
+				using ( Bitmap bmp = new Bitmap(loaded))
 				{
 					// Forcing 96 DPI keeps the image drawn at its pixel size so it lines up with
 					// the fixed label positions, which AutoScale false also relies on.

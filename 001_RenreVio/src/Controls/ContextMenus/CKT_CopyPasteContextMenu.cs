@@ -605,12 +605,12 @@ namespace RenreVio.Controls.ContextMenus
 		/// </summary>
 		private void CKT_ImageMenuItem_MeasureItem(object sender, System.Windows.Forms.MeasureItemEventArgs e)
 		{
-			// A fixed 21 px height fits the 19 px images. The width is the caption's measured
-			// width plus 25 px.
+			// A fixed 21 px height fits the 19 px images. The width is the caption's width in the
+			// item's font plus 25 px.
 			e.ItemHeight = 21;
 			using(System.Drawing.Graphics g = Graphics.FromImage(m_TheImage))
 			{
-				e.ItemWidth = (int)(e.Graphics.MeasureString(this.Text, new System.Drawing.Font("Microsoft Sans Serif", 12, FontStyle.Regular, GraphicsUnit.Point)).Width + 25);
+				e.ItemWidth = (int)(e.Graphics.MeasureString(this.Text, m_Font).Width + 25);
 			}
 		}
 

@@ -126,8 +126,8 @@ namespace RenreVio.Controls.FastNavBar
 			// add the panel
 			Controls.Add(panel);
 
-			// set layout
-			RecalcLayout(panel, count);
+			// set layout of every band, as the new one takes space from the others
+			RedrawBands();
 		}
 
 		/// <summary>

@@ -114,7 +114,6 @@ namespace RenreVio.Controls.FastNavBar
 			// use same event handler as icon
 			caption.Click += onClickEvent;
 			caption.Tag = onClickEvent;
-			caption.Tag = icon;
 			this.Controls.Add (caption);
 		}
 	}

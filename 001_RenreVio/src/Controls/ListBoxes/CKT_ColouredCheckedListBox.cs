@@ -99,7 +99,11 @@ namespace RenreVio.Controls.ListBoxes
                         e.Graphics.FillRectangle(brush, 0, e.Bounds.Top, Width, e.Bounds.Height);
                     }
 
-                    e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12),new SolidBrush(Color.WhiteSmoke), (RectangleF)TextPosition);
+                    using ( Font font = new Font(FontFamily.GenericSansSerif, 12) )
+                    using ( Brush textBrush = new SolidBrush(Color.WhiteSmoke) )
+                    {
+                        e.Graphics.DrawString(Items[e.Index].ToString(), font, textBrush, (RectangleF)TextPosition);
+                    }
                 }
                 else
                 {
@@ -120,7 +124,11 @@ namespace RenreVio.Controls.ListBoxes
                             if (null != brush)
                                 brush.Dispose();
                         }
-                        e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12),new SolidBrush(ForeColor), (RectangleF)TextPosition);
+                        using ( Font font = new Font(FontFamily.GenericSansSerif, 12) )
+                        using ( Brush textBrush = new SolidBrush(ForeColor) )
+                        {
+                            e.Graphics.DrawString(Items[e.Index].ToString(), font, textBrush, (RectangleF)TextPosition);
+                        }
                     }
                     else
                     {
@@ -134,7 +142,11 @@ namespace RenreVio.Controls.ListBoxes
                             if (null != brush)
                                 brush.Dispose();
                         }
-                        e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12), new SolidBrush(ForeColor), (RectangleF)TextPosition);
+                        using ( Font font = new Font(FontFamily.GenericSansSerif, 12) )
+                        using ( Brush textBrush = new SolidBrush(ForeColor) )
+                        {
+                            e.Graphics.DrawString(Items[e.Index].ToString(), font, textBrush, (RectangleF)TextPosition);
+                        }
                     }
                 }
 

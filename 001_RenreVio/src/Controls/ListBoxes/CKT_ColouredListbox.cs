@@ -94,7 +94,11 @@ namespace RenreVio.Controls.ListBoxes
 						e.Graphics.FillRectangle(brush, 0, e.Bounds.Top, Width, e.Bounds.Height);
 					}
 
-                    e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12), new SolidBrush(Color.WhiteSmoke), (RectangleF)e.Bounds);
+                    using ( Font font = new Font(FontFamily.GenericSansSerif, 12) )
+                    using ( Brush textBrush = new SolidBrush(Color.WhiteSmoke) )
+                    {
+                        e.Graphics.DrawString(Items[e.Index].ToString(), font, textBrush, (RectangleF)e.Bounds);
+                    }
                 }
 				else
 				{
@@ -116,7 +120,11 @@ namespace RenreVio.Controls.ListBoxes
 									brush.Dispose();
 							}
 
-						e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12),new SolidBrush(ForeColor), (RectangleF)e.Bounds);
+						using ( Font font = new Font(FontFamily.GenericSansSerif, 12) )
+						using ( Brush textBrush = new SolidBrush(ForeColor) )
+						{
+							e.Graphics.DrawString(Items[e.Index].ToString(), font, textBrush, (RectangleF)e.Bounds);
+						}
 					}
 					else
 					{
@@ -131,7 +139,11 @@ namespace RenreVio.Controls.ListBoxes
 									brush.Dispose();
 							}
 
-						e.Graphics.DrawString(Items[e.Index].ToString(), new Font(FontFamily.GenericSansSerif, 12),new SolidBrush(ForeColor), (RectangleF)e.Bounds);
+						using ( Font font = new Font(FontFamily.GenericSansSerif, 12) )
+						using ( Brush textBrush = new SolidBrush(ForeColor) )
+						{
+							e.Graphics.DrawString(Items[e.Index].ToString(), font, textBrush, (RectangleF)e.Bounds);
+						}
 					}
 				}
 			}

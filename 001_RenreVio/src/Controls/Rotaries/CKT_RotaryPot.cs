@@ -25,10 +25,10 @@ namespace RenreVio.Controls.Rotaries
             // change and no events.
             if ( (0 <= m_ResetClickValue)&&(m_MaxNumberofClicks > m_ResetClickValue) )
             {
-                // The amount is worked out before the value is overwritten, and is the old value
-                // minus the reset value. For example, at 7 with a reset value of 3 the amount
-                // events receive 4.
-                int clicks      = this.ClickValue - m_ResetClickValue;
+                // The amount is worked out before the value is overwritten, and is the reset value
+                // minus the old value, signed as the keys' amounts are. For example, at 7 with a
+                // reset value of 3 the amount events receive -4.
+                int clicks      = m_ResetClickValue - this.ClickValue;
                 // Going through the property clamps the value, recomputes the image frame and
                 // repaints, but raises no events. That is why the four events are raised by hand
                 // below.

@@ -168,6 +168,7 @@ namespace RenreVio.Controls.Sliders
 			{
 				if (m_ThumbImage != null)
 				{
+					m_ThumbImage.Dispose();
 					this.m_ThumbImage = null;
 				} 
 				m_ThumbImage = value;
