@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 using ExampleAddIn;
 using RenreVio;
 using RenreVioCommsLib;
@@ -123,6 +124,8 @@ namespace Tests
 			using (MessageBoxes boxes = new MessageBoxes(DialogResult.Yes))
 			{
 				unit.StandardOutput.ReadLine();
+				// The search runs on a thread of its own and must reach the dialog's controls through it.
+				Control.CheckForIllegalCrossThreadCalls = true;
 				ArrayList found = new ArrayList();
 				ArrayList named = new ArrayList();
 				CKT_Application app = new CKT_Application();
@@ -135,13 +138,15 @@ namespace Tests
 					MessageBoxes.Click(form, "Find Ethernet Device Names");
 					Timer finished = new Timer();
 					finished.Interval = 100;
+					int ticks = 0;
 					finished.Tick += delegate
 					{
-						if (MessageBoxes.Find<Button>(form, b => b.Text == "Exit").Enabled)
+						// A search that has not finished in 30 s is given up.
+						if (MessageBoxes.Find<Button>(form, b => b.Text == "Exit").Enabled || 300 < ++ticks)
 						{
 							finished.Dispose();
 							named.AddRange(ethernet.Items);
-							MessageBoxes.Click(form, "Exit");
+							form.Close();
 						}
 					};
 					finished.Start();
@@ -153,6 +158,7 @@ namespace Tests
 					MessageBoxes.Click(form, "Cancel");
 				};
 				((Form)app.SystemConfig).ShowDialog(app);
+				Control.CheckForIllegalCrossThreadCalls = false;
 				Assert.Contains("127.0.0.1", found.ToArray());
 				Assert.Contains("Stage Rack 1", named.ToArray());
 				app.Close();
@@ -195,6 +201,14 @@ namespace Tests
 				Assert.Equal(exported, Ports(app).Count);
 				Assert.Equal("Export", LastPort(app).PortName);
 				Assert.Equal(CKT_ExampleSerialType.TYPE_NAME, LastPort(app).CommsPortType);
+				Assert.NotEmpty((ArrayList)Field(LastPort(app).Clone(), "m_arrCommsDeviceTypeList"));
+
+				// A port whose saved type can no longer be created does not load as a good one.
+				XmlTextReader reader = new XmlTextReader(new StringReader(File.ReadAllText(file).Replace("CommsDeviceCLSID=\"ExampleAddIn.", "CommsDeviceCLSID=\"Missing.")));
+				while (reader.Read() && !reader.IsStartElement("PORT"))
+				{
+				}
+				Assert.False(new CKT_Port((IKT_CommsManagerPort)app.CommsManager).ReadXML(reader));
 				app.Close();
 			}
 		}

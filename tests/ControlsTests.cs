@@ -125,6 +125,10 @@ namespace Tests
 				pot.Mouse(20, 26, false);
 				Assert.Equal(5, pot.ClickValue);
 				Assert.Equal(new string[] { "pot 2 value 1", "amount 1", "pot 2 value 5", "amount 4" }, changes.ToArray());
+				// The context menu's reset reports its amount signed as the keys' are.
+				pot.ResetClickValue = 2;
+				typeof(CKT_RotaryPot).GetMethod("ResetAll_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pot, new object[] { null, EventArgs.Empty });
+				Assert.Equal("amount -3", changes[changes.Count - 1]);
 			}
 		}
 
@@ -176,6 +180,21 @@ namespace Tests
 			menu.OnCut_Clicked += () => clicked = "cut";
 			menu.MenuItems[0].PerformClick();
 			Assert.Equal("cut", clicked);
+
+			// Items are measured in the menu's font, so a larger one makes them wider.
+			using (Bitmap canvas = new Bitmap(10, 10))
+			using (Graphics graphics = Graphics.FromImage(canvas))
+			{
+				Func<int> width = () =>
+				{
+					MeasureItemEventArgs e = new MeasureItemEventArgs(graphics, 0);
+					typeof(MenuItem).GetMethod("OnMeasureItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu.MenuItems[0], new object[] { e });
+					return e.ItemWidth;
+				};
+				int normal = width();
+				menu.Font = new Font(FontFamily.GenericSansSerif, 24);
+				Assert.True(width() > normal);
+			}
 		}
 
 		static string[] Texts(Menu menu)
@@ -200,6 +219,8 @@ namespace Tests
 				RenreVio.Controls.FastNavBar.CKT_IconPanel second = new RenreVio.Controls.FastNavBar.CKT_IconPanel();
 				nav.AddBand("First", first, Color.Gray, Color.Black);
 				nav.AddBand("Second", second, Color.Gray, Color.Black);
+				// The selected first band makes room for the second one's button.
+				Assert.Equal(nav.Controls[0].Bottom, nav.Controls[1].Top);
 				string clicked = null;
 				second.AddIcon("Mixer", new Bitmap(32, 32), delegate { clicked = "Mixer"; });
 				form.Show();

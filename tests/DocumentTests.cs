@@ -14,6 +14,7 @@ namespace Tests
 	public class TestDevice : CKT_SceneManagerBase
 	{
 		public string State = "";
+		public bool Fails;
 
 		public TestDevice()
 		{
@@ -33,7 +34,7 @@ namespace Tests
 			xmlFileWriter.WriteStartElement("TestState");
 			xmlFileWriter.WriteAttributeString("Value", State);
 			xmlFileWriter.WriteFullEndElement();
-			return true;
+			return !Fails;
 		}
 	}
 
@@ -69,6 +70,50 @@ namespace Tests
 				IKT_Document reopened = app.OpenDocument(file);
 				Assert.Equal(2, ((IKT_Document3)reopened).DeviceTypeInstanceCount("TestDevice"));
 				Assert.Contains("42", File.ReadAllText(file));
+
+				// A device that fails to write fails the save, and the document stays unsaved.
+				TestDevice failing = new TestDevice();
+				failing.Fails = true;
+				reopened.AddDevice(failing);
+				Assert.False(reopened.SaveFile());
+				Assert.True(reopened.IsDirty);
+				app.Close();
+			}
+		}
+
+		[Fact]
+		public void DevicesAndDocumentsCloseWithNobodyListeningAndUnknownDevicesAreNotCreated()
+		{
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				CKT_Application app = new CKT_Application();
+				// An add-in's own device list, with no document told of removals.
+				CKT_Devices devices = new CKT_Devices(app);
+				TestDevice listed = new TestDevice();
+				devices.New(listed);
+				devices.Close(listed);
+				Assert.Equal(0, devices.Count);
+
+				// A device disposed through IDisposable, as a using block does, is disposed.
+				TestDevice device = new TestDevice();
+				((IDisposable)device).Dispose();
+				Assert.True(device.IsDisposed);
+
+				// A type whose class cannot be created gives no device and an error, not an exception.
+				app.GlobalDeviceList.AddDeviceType(new CKT_DeviceType("Ghost", "No.Such.Device", true, 1));
+				IKT_Device ghost;
+				Assert.False(app.GlobalDeviceList.CreateDevice("Ghost", out ghost));
+				Assert.Null(ghost);
+				Assert.Contains("Creating a new device.", boxes.Shown);
+
+				// A document whose close nobody listens for still closes.
+				Menu(app, KT_AppMenuItem.NewFile).MenuItems[0].PerformClick();
+				IKT_Document document = app.ActiveDocument;
+				((IKT_Document_Events)document).OnDocumentClose -= (DocumentClose)Delegate.CreateDelegate(typeof(DocumentClose), app, typeof(CKT_Application).GetMethod("OnDocumentClose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance));
+				Assert.True(document.CloseDocument());
+				Assert.True(((Form)document).IsDisposed);
+				Assert.DoesNotContain("Closing Document", boxes.Shown);
+				Assert.DoesNotContain("Error Closing Document", boxes.Shown);
 				app.Close();
 			}
 		}

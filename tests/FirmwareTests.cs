@@ -109,7 +109,8 @@ namespace Tests
 			string served = Path.Combine(m_Dir, "served");
 			Directory.CreateDirectory(served);
 			Run("chmod", "777 " + served);
-			string rom = Path.Combine(m_Dir, "Unit.ROM");
+			// A name with a space reaches tftp whole.
+			string rom = Path.Combine(m_Dir, "Unit 1.ROM");
 			byte[] program = new byte[3000];
 			new Random(7).NextBytes(program);
 			File.WriteAllBytes(rom, program);
@@ -118,11 +119,21 @@ namespace Tests
 			psi.RedirectStandardOutput = true;
 			psi.RedirectStandardError = true;
 			string status = null;
+			bool found = false, missing = true;
 			using (Process server = Process.Start(psi))
 			{
 				Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
 				WithPage("Helix XPORT", page =>
 				{
+					// A name changed without a key press, as Delete or a paste does, is checked on leaving.
+					TextBox name = (TextBox)Field(page, "m_txtFileName");
+					MethodInfo leave = typeof(CKT_FirmwareUpgradePageBase).GetMethod("m_txtFileName_Leave", BindingFlags.NonPublic | BindingFlags.Instance);
+					name.Text = rom;
+					leave.Invoke(page, new object[] { name, EventArgs.Empty });
+					found = ((Button)Field(page, "m_btProgram")).Enabled;
+					name.Text = rom + ".gone";
+					leave.Invoke(page, new object[] { name, EventArgs.Empty });
+					missing = ((Button)Field(page, "m_btProgram")).Enabled;
 					((TextBox)Field(page, "m_IpAddressBox")).Text = "127.0.0.1";
 					Program(page, rom);
 					status = Status(page);
@@ -135,6 +146,8 @@ namespace Tests
 				server.Kill();
 				Assert.Equal(program, File.ReadAllBytes(received));
 			}
+			Assert.True(found);
+			Assert.False(missing);
 			Assert.Contains("Transfering File to 127.0.0.1", status);
 			Assert.Contains("File sent to 127.0.0.1", status);
 		}

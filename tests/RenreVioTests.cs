@@ -112,6 +112,31 @@ namespace Tests
 				Assert.False(new CKT_PersistCOMObject(new PersistedObject()).ReadXML(Reader(corrupted)));
 				Assert.Contains("Read File", boxes.Shown);
 			}
+
+			// A second COMData holds only its own bytes, and a COM client gets the counts and the
+			// position it asks for.
+			CKT_UCOMISTREAMImpl stream = new CKT_UCOMISTREAMImpl();
+			stream.COMData = new byte[] { 1, 2, 3 };
+			stream.COMData = new byte[] { 4 };
+			Assert.Equal(new byte[] { 4 }, stream.COMData);
+			IntPtr count = Marshal.AllocHGlobal(8);
+			try
+			{
+				Marshal.WriteInt64(count, -1);
+				stream.Seek(0, 2, count);
+				Assert.Equal(1L, Marshal.ReadInt64(count));
+				Marshal.WriteInt64(count, -1);
+				stream.Write(new byte[] { 5, 6 }, 2, count);
+				Assert.Equal(2, Marshal.ReadInt32(count));
+				stream.Seek(0, 0, IntPtr.Zero);
+				Marshal.WriteInt64(count, -1);
+				stream.Read(new byte[8], 8, count);
+				Assert.Equal(3, Marshal.ReadInt32(count));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(count);
+			}
 		}
 
 		[Fact]
@@ -121,10 +146,14 @@ namespace Tests
 			{
 				form.StartPosition = FormStartPosition.Manual;
 				form.Bounds = new Rectangle(10, 20, 300, 200);
+				// Closing only hides the window, as a device window does until it is shut down.
+				form.Closing += (sender, e) => e.Cancel = true;
 				CKT_FormState state = new CKT_FormState(form);
 				form.Show();
+				form.Close();
 				form.Bounds = new Rectangle(40, 50, 320, 240);
 				string xml = Write(state);
+				state.Parent = null;
 
 				using (Form other = new Form())
 				{
@@ -173,6 +202,35 @@ namespace Tests
 				dialog.Select(dialog.Parent);
 				Assert.Same(dialog, dialog.First.Parent);
 			}
+		}
+
+		[Fact]
+		public void PortConfigurationsKeepTheirTypesWhenSetAgainAndTheirUnitWhenCloned()
+		{
+			CKT_DevicePortConfiguration config = new CKT_DevicePortConfiguration();
+			config.CommsDeviceTypes.Add("Example Serial");
+			config.CommsDeviceTypes = config.CommsDeviceTypes;
+			Assert.Equal(new object[] { "Example Serial" }, config.CommsDeviceTypes.ToArray());
+			config.UnitAddress = 12;
+			config.UnitPositionInDeviceList = 3;
+			CKT_DevicePortConfiguration copy = (CKT_DevicePortConfiguration)config.Clone();
+			Assert.Equal("12", copy.Address);
+			Assert.Equal(3, copy.UnitPositionInDeviceList);
+
+			CKT_DevicePortConfiguration2 managed = new CKT_DevicePortConfiguration2();
+			managed.CommsDeviceTypes = null;
+			managed.CommsDeviceTypes = config.CommsDeviceTypes;
+			managed.CommsDeviceTypes = config.CommsDeviceTypes;
+			Assert.Single(managed.CommsDeviceTypes);
+		}
+
+		[Fact]
+		public void CharacterTestsNeedEveryCharacterToMatch()
+		{
+			Assert.True(RenreVio.UtilityClasses.CKT_Character.IsNumeric(42));
+			Assert.False(RenreVio.UtilityClasses.CKT_Character.IsNumeric("a1"));
+			Assert.True(RenreVio.UtilityClasses.CKT_Character.IsAlpha("Rack"));
+			Assert.False(RenreVio.UtilityClasses.CKT_Character.IsAlpha("1a"));
 		}
 
 		[Fact]

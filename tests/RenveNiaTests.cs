@@ -163,7 +163,7 @@ namespace Tests
 		[Fact]
 		public void DirectoryExplorerPicksTheFilePath()
 		{
-			string picked = null;
+			string picked = null, drive = null, target = m_Dir;
 			int icons = 0;
 			using (MessageBoxes boxes = new MessageBoxes())
 			{
@@ -172,7 +172,7 @@ namespace Tests
 					TreeView tree = MessageBoxes.Find<TreeView>(form);
 					icons = tree.ImageList.Images.Count;
 					TreeNode node = tree.Nodes[0];
-					foreach (string folder in m_Dir.Split(Path.DirectorySeparatorChar))
+					foreach (string folder in target.Split(Path.DirectorySeparatorChar))
 					{
 						foreach (TreeNode child in node.Nodes)
 						{
@@ -192,13 +192,38 @@ namespace Tests
 					object page = Field(form, "m_GeneralSettings");
 					((Button)Field(page, "btFilePath")).PerformClick();
 					picked = ((TextBox)Field(page, "tbFilePath")).Text;
+					// The drive node right under the root is the drive's root path.
+					target = "/";
+					((Button)Field(page, "btFilePath")).PerformClick();
+					drive = ((TextBox)Field(page, "tbFilePath")).Text;
 					MessageBoxes.Click(form, "Cancel");
 				};
 				((Form)app.SystemConfig).ShowDialog(app);
 				app.Close();
 			}
 			Assert.Equal(m_Dir, picked);
+			Assert.Equal("/", drive);
 			Assert.Equal(4, icons);
+		}
+
+		[Fact]
+		public void RemovedTemplateLeavesTheNewMenuTheListAndTheFileFilter()
+		{
+			using (new MessageBoxes())
+			{
+				CKT_Application app = new CKT_Application();
+				CKT_DocTemplateList templates = (CKT_DocTemplateList)Field(app, "m_DocTemplateList");
+				IKT_DocumentTemplate library = (IKT_DocumentTemplate)((ArrayList)Field(templates, "m_DocTemplateList"))[0];
+				CKT_DocumentTemplate rack = new CKT_DocumentTemplate();
+				rack.Initialise("Rack", "RenreVio.CKT_KTGDocument", null, true, ".RCK", "Rack (*.RCK)| *.RCK");
+				app.AddDocumentTemplate(rack);
+				app.RemoveDocumentTemplate(library);
+				Assert.Equal(new string[] { "Rack" }, Menu(app, KT_AppMenuItem.NewFile).MenuItems.Cast<MenuItem>().Select(item => item.Text).ToArray());
+				Assert.Single(((ListView)Field(templates, "lstDocTypes")).Items);
+				Assert.Equal(1, templates.GetIndex(".RCK"));
+				Assert.Equal("Rack (*.RCK)| *.RCK", templates.FileFilter);
+				app.Close();
+			}
 		}
 
 		[Fact]

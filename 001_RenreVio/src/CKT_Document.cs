@@ -705,12 +705,9 @@ namespace RenreVio
 					thePropertyFile.WriteEndElement();
 					thePropertyFile.WriteEndDocument();
 
-					// A failed write keeps the document dirty, so closing it still asks to save.
-					if (fileOK)
-					{
-						m_bIsDirty = false;
-						m_DeviceList.IsDirty = false;
-					}
+					// A failed write leaves the document dirty, so closing it still asks to save.
+					m_bIsDirty = !fileOK;
+					m_DeviceList.IsDirty = !fileOK;
 					m_appTheApp.UpdateRecentFileList(m_sDocumentName);
 					((Form)m_appTheApp).Text = m_sDocumentName;
 				}

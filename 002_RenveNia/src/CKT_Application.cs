@@ -391,7 +391,7 @@ namespace RenveNia
 		}
 
 		/// <summary>
-		/// The document waits in CloseDocument until its subscriber has gone, so this unsubscribes.
+		/// The document is closing for good, so this unsubscribes from it.
 		/// </summary>
 		private void OnDocumentClose(IKT_Document ClosingForm)
 		{
