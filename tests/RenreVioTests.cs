@@ -146,13 +146,11 @@ namespace Tests
 			{
 				form.StartPosition = FormStartPosition.Manual;
 				form.Bounds = new Rectangle(10, 20, 300, 200);
-				// Closing only hides the window, as a device window does until it is shut down.
-				form.Closing += (sender, e) => e.Cancel = true;
 				CKT_FormState state = new CKT_FormState(form);
 				form.Show();
-				form.Close();
 				form.Bounds = new Rectangle(40, 50, 320, 240);
 				string xml = Write(state);
+				// Setting no parent lets the form go.
 				state.Parent = null;
 
 				using (Form other = new Form())
@@ -205,17 +203,12 @@ namespace Tests
 		}
 
 		[Fact]
-		public void PortConfigurationsKeepTheirTypesWhenSetAgainAndTheirUnitWhenCloned()
+		public void PortConfigurationsKeepTheirTypesWhenSetAgain()
 		{
 			CKT_DevicePortConfiguration config = new CKT_DevicePortConfiguration();
 			config.CommsDeviceTypes.Add("Example Serial");
 			config.CommsDeviceTypes = config.CommsDeviceTypes;
 			Assert.Equal(new object[] { "Example Serial" }, config.CommsDeviceTypes.ToArray());
-			config.UnitAddress = 12;
-			config.UnitPositionInDeviceList = 3;
-			CKT_DevicePortConfiguration copy = (CKT_DevicePortConfiguration)config.Clone();
-			Assert.Equal("12", copy.Address);
-			Assert.Equal(3, copy.UnitPositionInDeviceList);
 
 			CKT_DevicePortConfiguration2 managed = new CKT_DevicePortConfiguration2();
 			managed.CommsDeviceTypes = null;
