@@ -864,7 +864,8 @@ namespace RenveNia
             try
             {
                 // Cancel undoes the session in this order: deleted ports are put back, added ports
-                // are taken out and disposed, then each remaining port restores the state stored by OnPageLoad.
+                // are taken out and disposed, then each remaining port restores the state stored
+                // by OnPageLoad.
                 foreach (CKT_Port port in m_arrDeletedPorts)
                     m_arrSystemPorts.Add(port);
                 m_arrDeletedPorts.Clear();

@@ -341,7 +341,7 @@ namespace RenveNia
 				{
 					foreach(MenuItem miDevice in mnuDevices.MenuItems)
 					{
-						if(miDevice is DeviceMenuItem.CKT_AddDeviceMenuItem && DeviceType.DeviceTypeName == miDevice.Text)
+						if(DeviceType.DeviceTypeName == miDevice.Text)
 						{
 							mnuDevices.MenuItems.Remove(miDevice);
 							miDevice.Dispose();
