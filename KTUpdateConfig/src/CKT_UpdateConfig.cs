@@ -416,28 +416,28 @@ namespace KTUpdateConfig
         /// Handles adding & removing the custom device config table
         /// </summary>
         /// <param name="ds"></param>
-        /// <param name="inPlugin"></param>
+        /// <param name="inDeviceConfig"></param>
         /// <param name="JustDelete"></param>
-        private static void ProcessDeviceConfig(DataSet ds, string[] inPlugin, bool JustDelete)
+        private static void ProcessDeviceConfig(DataSet ds, string[] inDeviceConfig, bool JustDelete)
         {
             // An even count means the table name, then title/value pairs, then the flag. For
             // example, "Dev" "Port" "1" "true" has a length of 4.
-            if (0 == inPlugin.Length % 2)
+            if (0 == inDeviceConfig.Length % 2)
             {
                 // A device table holds one row. Replacing it means dropping and rebuilding the
                 // whole table, not matching a row.
                 bool updatingrow = true;
                 //do we have a table
-                if (ds.Tables.Contains(inPlugin[0]))
+                if (ds.Tables.Contains(inDeviceConfig[0]))
                 {
                     //or to update a row
-                    if ("true" == inPlugin[inPlugin.Length - 1] || JustDelete)
+                    if ("true" == inDeviceConfig[inDeviceConfig.Length - 1] || JustDelete)
                     {
                         //we should always write out the file!
                         Console.WriteLine("Removing table");
                         // The entire table goes, including any columns or rows that this call does
                         // not supply.
-                        ds.Tables.Remove(inPlugin[0]);
+                        ds.Tables.Remove(inDeviceConfig[0]);
                     }
                     else
                     {
@@ -458,34 +458,34 @@ namespace KTUpdateConfig
                     Console.WriteLine("Adding Device table");
                     // Tables.Add would throw if the name were still present. It cannot be here,
                     // because an existing table was removed above.
-                    ds.Tables.Add(inPlugin[0]);
+                    ds.Tables.Add(inDeviceConfig[0]);
                     //Add the applicable columns
-                    for (int col = 1; col < inPlugin.Length - 1; col += 2)
+                    for (int col = 1; col < inDeviceConfig.Length - 1; col += 2)
                     {
                         // Odd indices from 1 up to, but not including, the last index are column
                         // titles. With a length of 6, the titles are at 1 and 3, and index 5 (the
                         // flag) is skipped. A repeated title would make Columns.Add throw.
-                        ds.Tables[inPlugin[0]].Columns.Add(inPlugin[col]);
+                        ds.Tables[inDeviceConfig[0]].Columns.Add(inDeviceConfig[col]);
                     }
 
                     //Add a new row
-                    DataRow newrow = ds.Tables[inPlugin[0]].NewRow();
+                    DataRow newrow = ds.Tables[inDeviceConfig[0]].NewRow();
                     //Add the data
-                    for (int val = 1; val < inPlugin.Length - 1; val += 2)
+                    for (int val = 1; val < inDeviceConfig.Length - 1; val += 2)
                     {
                         // Each value follows its title. With a length of 6, the values are taken
                         // from indices 2 and 4.
-                        newrow[inPlugin[val]] = inPlugin[val + 1];
+                        newrow[inDeviceConfig[val]] = inDeviceConfig[val + 1];
                     }
 
                     //Save
-                    ds.Tables[inPlugin[0]].Rows.Add(newrow);
+                    ds.Tables[inDeviceConfig[0]].Rows.Add(newrow);
                 }
             }
             else
             {
                 //Show an error message 
-                Console.WriteLine("Incorrect number of parameters passed in.  Expected an even amount. " + inPlugin.Length + " items passed in. (Device Configuration)");
+                Console.WriteLine("Incorrect number of parameters passed in.  Expected an even amount. " + inDeviceConfig.Length + " items passed in. (Device Configuration)");
                 // On an odd count, the table is left untouched. Main still writes the file back
                 // after the prompt.
                 Console.WriteLine("");
