@@ -54,7 +54,7 @@ namespace RenreVio
 		/// </summary>
 		public CKT_Devices(IKT_Application Application)
 		{
-			m_arrDeviceList = new ArrayList(32);
+			m_arrDeviceList = new ArrayList(ELGARCONSTANTS.MAX_NUMBER_OF_DEVICES);
 			m_arrNonRemovableDeviceList = new ArrayList();
 			m_RemoveDeviceMenuList = new ArrayList();
 			m_appTheApp = Application;
@@ -548,7 +548,7 @@ namespace RenreVio
         /// </summary>
         public void CheckNumberOfDevices()
 		{
-			if (32 > m_arrDeviceList.Count)
+			if (ELGARCONSTANTS.MAX_NUMBER_OF_DEVICES > m_arrDeviceList.Count)
 			{
 				m_miAddDevice.Enabled = true;
 				CheckAddDeviceTypeMenuItems();

@@ -594,12 +594,12 @@ namespace RenreVio
 				// The device count is checked in the finally block, so the warning is raised even
 				// when the load fails part way and only some devices were read. The limit is 32,
 				// and exactly 32 devices raises no warning.
-				if (32 < m_DeviceList.Count)
+				if (ELGARCONSTANTS.MAX_NUMBER_OF_DEVICES < m_DeviceList.Count)
 				{
 					StringBuilder tempbuilder = new StringBuilder("This document has more than ");
-					tempbuilder.Append(32.ToString());
+					tempbuilder.Append(ELGARCONSTANTS.MAX_NUMBER_OF_DEVICES.ToString());
 					tempbuilder.Append(" devices within it.  \nPlease remove some devices to below the ");
-					tempbuilder.Append(32.ToString());
+					tempbuilder.Append(ELGARCONSTANTS.MAX_NUMBER_OF_DEVICES.ToString());
 					tempbuilder.Append(" threshold");
 
 					CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR,
