@@ -173,16 +173,16 @@ namespace RenreVio
 
 			
 			// Allows 23 px per line. Example: 3 lines give 69.
-			this.richTextBox1.Height = (Int32)( 23 * m_sAllLines.Count);
+			this.richTextBox1.Height = 23 * m_sAllLines.Count;
 			
 			this.richTextBox1.Text = ErrorMessage;
 			// Text height plus 21 px above the button, the button, and 40 px of margin. Example:
 			// 69 + 21 + 32 + 40 gives 162.
-			this.Height = (Int32)(	this.richTextBox1.Height + 16 + 5 + this.m_btOK.Height + 20 + 20 );
+			this.Height = this.richTextBox1.Height + 16 + 5 + this.m_btOK.Height + 20 + 20;
 
 			this.ResizeWidth( m_sAllLines );
 			// Adds a 64 px margin to the widest measured line.
-			this.Width = (Int32)(64 + this.richTextBox1.Width );
+			this.Width = 64 + this.richTextBox1.Width;
 
 			// Centres the button horizontally, 21 px below the text.
 			this.m_btOK.Location = new System.Drawing.Point( (int)( this.Width/2 - this.m_btOK.Width/2f), this.richTextBox1.Height + 16 + 5 );

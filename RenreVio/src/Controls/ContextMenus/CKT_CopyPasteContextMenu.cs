@@ -476,7 +476,7 @@ namespace RenreVio.Controls.ContextMenus
 			this.Text = text;
 			// The click delegate is attached through the standard Click event, and a reference is
 			// kept in m_evClick.
-			m_evClick = (EventHandler)onClick;
+			m_evClick = onClick;
 			this.Click += new EventHandler(m_evClick);
 
 			this.OwnerDraw = true;

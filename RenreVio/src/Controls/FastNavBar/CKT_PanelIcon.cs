@@ -25,7 +25,7 @@ namespace RenreVio.Controls.FastNavBar
             Visible = true;
             // The icon is centred across the nav panel and stacked by index. For example, panel
             // width 100, image 32, Margin 4, IconSpacing 40 and Index 2 give (34, 84).
-            Location = new Point(((CKT_FastNavPanel)m_IconPanel.FastNav).Size.Width / 2 - Image.Size.Width / 2, m_IconPanel.Margin + m_Index * m_IconPanel.IconSpacing);
+            Location = new Point(m_IconPanel.FastNav.Size.Width / 2 - Image.Size.Width / 2, m_IconPanel.Margin + m_Index * m_IconPanel.IconSpacing);
             Size = Image.Size;
             Tag = this;
             m_onClickEvent = onClickEvent;

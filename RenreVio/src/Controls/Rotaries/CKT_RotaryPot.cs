@@ -308,7 +308,7 @@ namespace RenreVio.Controls.Rotaries
                     // The frame index scales the click value onto the image range. For example,
                     // with 21 images (max angle 20), 11 clicks and a value of 5, it is 5/10*20 =
                     // 10. The float result is truncated toward zero.
-                    m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                    m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     this.Invalidate();
                     #endregion // Pop off the old image and uses the new image
                 }
@@ -368,7 +368,7 @@ namespace RenreVio.Controls.Rotaries
                     {
                         // Recomputes the frame for the current value against the new range, so the
                         // picture follows the new scale without the value changing.
-                        m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                        m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                         this.Invalidate();
                     }
                 }
@@ -405,7 +405,7 @@ namespace RenreVio.Controls.Rotaries
                         }
                         #endregion // if we have exceeded the maximum range for the knob, then clamp to the last click
                         // set the angle to which images we are using (for rotary knobs)
-                        m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                        m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     }
                     // The current cursor is saved before Invalidate and put back afterwards, so a
                     // repaint during a drag leaves the cursor shape unchanged.
@@ -753,7 +753,7 @@ namespace RenreVio.Controls.Rotaries
                         m_InitialValue = 0;
                     }
                     // now set the state of the pot
-                    m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                    m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     break;
                 #endregion // case Keys.Left:
                 #region case Keys.Right:
@@ -767,7 +767,7 @@ namespace RenreVio.Controls.Rotaries
                     }
                     // now set the state of the pot - surface pots is just 1-2-3-4 which makes life rather
                     // easy for us
-                    m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                    m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     break;
                 #endregion // case Keys.Right:
                 #region case Keys.Up:
@@ -785,7 +785,7 @@ namespace RenreVio.Controls.Rotaries
                         }
                         // now set the state of the pot - surface pots is just 1-2-3-4 which makes life rather
                         // easy for us
-                        m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                        m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     }
                     else
                     {
@@ -805,7 +805,7 @@ namespace RenreVio.Controls.Rotaries
                             m_InitialValue = 0;
                         }
                         // now set the state of the pot
-                        m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                        m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     }
                     else
                     {
@@ -860,7 +860,7 @@ namespace RenreVio.Controls.Rotaries
                         }
                         // now set the state of the pot - surface pots is just 1-2-3-4 which makes life rather
                         // easy for us
-                        m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                        m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     }
                     else
                     {
@@ -880,7 +880,7 @@ namespace RenreVio.Controls.Rotaries
                             m_InitialValue = 0;
                         }
                         // now set the state of the pot
-                        m_Angle = (int)(((float)m_ClickValue/(float)(m_MaxNumberofClicks-1))*(float)m_MaxAngle);
+                        m_Angle = (int)(((float)m_ClickValue/(m_MaxNumberofClicks-1))*m_MaxAngle);
                     }
                     else
                     {

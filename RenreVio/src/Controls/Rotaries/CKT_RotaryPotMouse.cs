@@ -93,7 +93,7 @@ namespace RenreVio.Controls.Rotaries
 			{
 				int clicks = NewValue - m_ClickValue;
 				m_ClickValue = NewValue;
-				m_Angle = (int)(((float)m_ClickValue / (float)(m_MaxNumberofClicks - 1)) * (float)m_MaxAngle);
+				m_Angle = (int)(((float)m_ClickValue / (m_MaxNumberofClicks - 1)) * m_MaxAngle);
 				if (OnPotValueChanged != null) OnPotValueChanged(m_ClickValue);
 				if (OnIndexedPotValueChanged != null) OnIndexedPotValueChanged(m_PotIndex, m_ClickValue);
 				if (OnPotValueChangedAmount != null) OnPotValueChangedAmount(clicks);
