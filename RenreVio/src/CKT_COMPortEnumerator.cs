@@ -94,15 +94,15 @@ namespace RenreVio
             {
                 // Works on a copy, so removing used ports never shrinks the cached list.
                 arrFreePorts = (ArrayList)m_arrComPortList.Clone();
-                string m_CurrentPort = "COM " + CurrentPort.ToString();
+                string sCurrentPort = "COM " + CurrentPort.ToString();
                 //for each device open on the active port.
                 //remove any port from the free port list.
                 foreach (CKT_Port CurrentPortwOpenDevices in m_CommsManager.Ports)
 				{
                     // An entry is removed only when a port's CommsSettings matches it exactly and
-                    // differs from m_CurrentPort. Once it is removed, Contains fails, so duplicate
+                    // differs from sCurrentPort. Once it is removed, Contains fails, so duplicate
                     // settings remove it only once.
-                    if (arrFreePorts.Contains(CurrentPortwOpenDevices.CommsSettings)&& m_CurrentPort != CurrentPortwOpenDevices.CommsSettings)
+                    if (arrFreePorts.Contains(CurrentPortwOpenDevices.CommsSettings)&& sCurrentPort != CurrentPortwOpenDevices.CommsSettings)
                         arrFreePorts.RemoveAt(arrFreePorts.IndexOf(CurrentPortwOpenDevices.CommsSettings));
 				}
             }
@@ -123,12 +123,12 @@ namespace RenreVio
                 ListToPopulate.Items.Add("Not Assigned");
                 ListToPopulate.Items.AddRange(m_arrComPortList.ToArray());
 
-                string m_CurrentPort = "COM " + CurrentPort.ToString();
+                string sCurrentPort = "COM " + CurrentPort.ToString();
                 //for each device open on the active port.
                 //remove any port from the free port list.
                 foreach (CKT_Port CurrentPortwOpenDevices in m_CommsManager.Ports)
                 {
-                    if (ListToPopulate.Items.Contains(CurrentPortwOpenDevices.CommsSettings) && m_CurrentPort != CurrentPortwOpenDevices.CommsSettings && "Not Assigned" != CurrentPortwOpenDevices.CommsSettings)
+                    if (ListToPopulate.Items.Contains(CurrentPortwOpenDevices.CommsSettings) && sCurrentPort != CurrentPortwOpenDevices.CommsSettings && "Not Assigned" != CurrentPortwOpenDevices.CommsSettings)
                         ListToPopulate.Items.RemoveAt(ListToPopulate.Items.IndexOf(CurrentPortwOpenDevices.CommsSettings));
                 }
             }
@@ -148,7 +148,7 @@ namespace RenreVio
                 ListToPopulate.Items.AddRange(m_arrComPortList.ToArray());
 
                 //add the current port device since it will already be open by this dialog.
-                string m_CurrentPort = "COM " + CurrentPort.ToString();
+                string sCurrentPort = "COM " + CurrentPort.ToString();
                 //for each device open on the active port.
                 //remove any port from the free port list.
                 foreach (CKT_Port CurrentPortwOpenDevices in m_CommsManager.Ports)
@@ -156,7 +156,7 @@ namespace RenreVio
                     // The "Not Assigned" check keeps the placeholder in the list even when a port
                     // carries that setting.
                     if (ListToPopulate.Items.Contains(CurrentPortwOpenDevices.CommsSettings) &&
-                        m_CurrentPort != CurrentPortwOpenDevices.CommsSettings && "Not Assigned"!=CurrentPortwOpenDevices.CommsSettings)
+                        sCurrentPort != CurrentPortwOpenDevices.CommsSettings && "Not Assigned"!=CurrentPortwOpenDevices.CommsSettings)
                         ListToPopulate.Items.RemoveAt(ListToPopulate.Items.IndexOf(CurrentPortwOpenDevices.CommsSettings));
                 }
             }

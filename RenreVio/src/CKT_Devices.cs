@@ -308,17 +308,17 @@ namespace RenreVio
 							}
 							else if (xmlFileReader.IsStartElement("DeviceType"))
 							{
-								CKT_DeviceType typeToSave = new CKT_DeviceType();
-								bReturn = typeToSave.ReadXML(xmlFileReader);
+								CKT_DeviceType typeToLoad = new CKT_DeviceType();
+								bReturn = typeToLoad.ReadXML(xmlFileReader);
 								if (bReturn)
 								{
 									// A device type must be known to the global device list,
 									// otherwise it cannot be created and is reported as an error.
-									bReturn = m_appTheApp.GlobalDeviceList.DeviceTypeExist(typeToSave.DeviceTypeName);
+									bReturn = m_appTheApp.GlobalDeviceList.DeviceTypeExist(typeToLoad.DeviceTypeName);
 									if (!bReturn)
 									{
 										StringBuilder strError = new StringBuilder("Unknown Device Type :" );
-											strError.Append(typeToSave.DeviceTypeName);
+											strError.Append(typeToLoad.DeviceTypeName);
 											strError.Append(" please download Device Type from the website");
 
 										CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, strError.ToString(), "Read File");	
@@ -327,7 +327,7 @@ namespace RenreVio
 								if (bReturn)
 								{
 									// Create the item and get information
-									Type typDevice  =CKT_StaticFunctions.GetTypeFromProgID(typeToSave.ClassID);
+									Type typDevice  =CKT_StaticFunctions.GetTypeFromProgID(typeToLoad.ClassID);
 									// Devices are created through COM from the ProgID saved with
 									// their type.
 									object objTest =  Activator.CreateInstance(typDevice);
@@ -626,18 +626,18 @@ namespace RenreVio
 		/// </summary>
 		public short DeviceTypeInstanceCount(string DeviceTypeName)
 		{
-			short Save =0;
+			short nInstances =0;
 			if (m_arrDeviceList.Count != 0)
 			{
 				foreach(IKT_Device thedevice in m_arrDeviceList)
 				{
 					if (DeviceTypeName == thedevice.DeviceType.DeviceTypeName)
 					{
-						Save++;
+						nInstances++;
 					}
 				}
 			}
-			return Save;
+			return nInstances;
 		}
 		#region IKT_Devices2 Members
 

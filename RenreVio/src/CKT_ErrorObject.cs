@@ -16,7 +16,7 @@ namespace RenreVio
         /// <summary>
         /// Current logging level
         /// </summary>
-        private static int g_bLoggingLevel = 0;
+        private static int g_iLoggingLevel = 0;
 
         /// <summary>
         /// Event source name for the Windows event log.
@@ -152,7 +152,7 @@ namespace RenreVio
 		/// </summary>
 		public static int Logging
 		{
-			set{ g_bLoggingLevel = value; }
+			set{ g_iLoggingLevel = value; }
 		}
 
         /// <summary>
@@ -163,14 +163,14 @@ namespace RenreVio
         private static void WriteToEventMyLog(KT_ErrorSeverity MessageType,string message)
         {
             // If logging isn't enabled..
-            if( 0 == g_bLoggingLevel )
+            if( 0 == g_iLoggingLevel )
             {
                 // Level 0 turns logging off altogether, whatever the severity.
                 return;
             }
             
             //...else log if level is correct
-            if( g_bLoggingLevel >= (int)MessageType )
+            if( g_iLoggingLevel >= (int)MessageType )
             {
                 WriteToEventLog( MessageType, message );
             }

@@ -22,7 +22,7 @@ namespace RenreVio
         private System.Windows.Forms.Button m_btCancel;
         private System.Windows.Forms.ToolTip m_ToolTips;
         private System.Windows.Forms.Label m_lblPortType;
-        private System.Windows.Forms.Label m_lboPortName;
+        private System.Windows.Forms.Label m_lblPortName;
         private System.Windows.Forms.ComboBox m_cbPortType;
         private System.Windows.Forms.Panel m_EditPanel;
         private System.Windows.Forms.Button m_btOK;
@@ -90,7 +90,7 @@ namespace RenreVio
             this.m_ToolTips = new System.Windows.Forms.ToolTip(this.components);
             this.m_btOK = new System.Windows.Forms.Button();
             this.m_lblPortType = new System.Windows.Forms.Label();
-            this.m_lboPortName = new System.Windows.Forms.Label();
+            this.m_lblPortName = new System.Windows.Forms.Label();
             this.m_EditPanel = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
@@ -143,13 +143,13 @@ namespace RenreVio
             this.m_lblPortType.Text = "Port Type";
             this.m_lblPortType.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
-            // m_lboPortName
+            // m_lblPortName
             // 
-            this.m_lboPortName.Location = new System.Drawing.Point(0, 40);
-            this.m_lboPortName.Name = "m_lboPortName";
-            this.m_lboPortName.TabIndex = 7;
-            this.m_lboPortName.Text = "Port Name";
-            this.m_lboPortName.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.m_lblPortName.Location = new System.Drawing.Point(0, 40);
+            this.m_lblPortName.Name = "m_lblPortName";
+            this.m_lblPortName.TabIndex = 7;
+            this.m_lblPortName.Text = "Port Name";
+            this.m_lblPortName.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
             // m_EditPanel
             // 
@@ -167,7 +167,7 @@ namespace RenreVio
             this.ClientSize = new System.Drawing.Size(544, 375);
             this.Controls.Add(this.m_btOK);
             this.Controls.Add(this.m_EditPanel);
-            this.Controls.Add(this.m_lboPortName);
+            this.Controls.Add(this.m_lblPortName);
             this.Controls.Add(this.m_lblPortType);
             this.Controls.Add(this.m_btCancel);
             this.Controls.Add(this.m_txtPortName);

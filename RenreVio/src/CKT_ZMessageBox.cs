@@ -125,7 +125,7 @@ namespace RenreVio
 		/// </summary>
 		private void ParseErrorMessage( String ErrorMessage )
 		{
-			ArrayList m_sAllLines = new ArrayList(10);
+			ArrayList arrAllLines = new ArrayList(10);
 
 			try
 			{
@@ -134,12 +134,12 @@ namespace RenreVio
 
 				if (-1 != iNewLineIndex)
 				{
-					m_sAllLines.Add( ErrorMessage.Substring(0, iNewLineIndex) );
+					arrAllLines.Add( ErrorMessage.Substring(0, iNewLineIndex) );
 					iNewLineIndex++;
 				}
 				else
 				{
-					m_sAllLines.Add(ErrorMessage);
+					arrAllLines.Add(ErrorMessage);
 				}
 				
 				iStringStart = iNewLineIndex;
@@ -151,14 +151,14 @@ namespace RenreVio
 					if (-1 != iNewLineIndex)
 					{
 						if (iNewLineIndex > iStringStart)
-							m_sAllLines.Add( ErrorMessage.Substring( iStringStart, iNewLineIndex-iStringStart) );
+							arrAllLines.Add( ErrorMessage.Substring( iStringStart, iNewLineIndex-iStringStart) );
 
 						iNewLineIndex++;
 						iStringStart = iNewLineIndex;
 					}
 					else
 					{
-						m_sAllLines.Add( ErrorMessage.Substring(iStringStart, ErrorMessage.Length-iStringStart) );
+						arrAllLines.Add( ErrorMessage.Substring(iStringStart, ErrorMessage.Length-iStringStart) );
 					}
 
 					// Stops the scan once the index has passed the last character.
@@ -173,14 +173,14 @@ namespace RenreVio
 
 			
 			// Allows 23 px per line. Example: 3 lines give 69.
-			this.richTextBox1.Height = 23 * m_sAllLines.Count;
+			this.richTextBox1.Height = 23 * arrAllLines.Count;
 			
 			this.richTextBox1.Text = ErrorMessage;
 			// Text height plus 21 px above the button, the button, and 40 px of margin. Example:
 			// 69 + 21 + 32 + 40 gives 162.
 			this.Height = this.richTextBox1.Height + 16 + 5 + this.m_btOK.Height + 20 + 20;
 
-			this.ResizeWidth( m_sAllLines );
+			this.ResizeWidth( arrAllLines );
 			// Adds a 64 px margin to the widest measured line.
 			this.Width = 64 + this.richTextBox1.Width;
 

@@ -11,7 +11,7 @@ namespace RenreVio.DeviceMenuItem
 	public class CKT_AddMultipleDevices : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.Label m_lblNumDevices;
-		private System.Windows.Forms.Button m_bOK;
+		private System.Windows.Forms.Button m_btOK;
 		private System.Windows.Forms.ComboBox m_cbNoInstances;
 		private System.ComponentModel.Container components = null;
 		private short m_NoInstances = 0;
@@ -86,7 +86,7 @@ namespace RenreVio.DeviceMenuItem
 		private void InitializeComponent()
 		{
 			this.m_lblNumDevices = new System.Windows.Forms.Label();
-			this.m_bOK = new System.Windows.Forms.Button();
+			this.m_btOK = new System.Windows.Forms.Button();
 			this.m_cbNoInstances = new System.Windows.Forms.ComboBox();
 			this.SuspendLayout();
 			// 
@@ -100,14 +100,14 @@ namespace RenreVio.DeviceMenuItem
 			this.m_lblNumDevices.Text = "Number of Devices to Add";
 			this.m_lblNumDevices.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
-			// m_bOK
+			// m_btOK
 			// 
-			this.m_bOK.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.m_bOK.Location = new System.Drawing.Point(136, 48);
-			this.m_bOK.Name = "m_bOK";
-			this.m_bOK.TabIndex = 1;
-			this.m_bOK.Text = "OK";
-			this.m_bOK.Click += new System.EventHandler(this.m_bOK_Click);
+			this.m_btOK.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.m_btOK.Location = new System.Drawing.Point(136, 48);
+			this.m_btOK.Name = "m_btOK";
+			this.m_btOK.TabIndex = 1;
+			this.m_btOK.Text = "OK";
+			this.m_btOK.Click += new System.EventHandler(this.m_btOK_Click);
 			// 
 			// m_cbNoInstances
 			// 
@@ -127,12 +127,12 @@ namespace RenreVio.DeviceMenuItem
 			// 
 			// CKT_AddMultipleDevices
 			// 
-			this.AcceptButton = this.m_bOK;
+			this.AcceptButton = this.m_btOK;
 			this.AutoScale = false;
 			this.AutoScaleBaseSize = new System.Drawing.Size(8, 19);
 			this.ClientSize = new System.Drawing.Size(346, 79);
 			this.Controls.Add(this.m_cbNoInstances);
-			this.Controls.Add(this.m_bOK);
+			this.Controls.Add(this.m_btOK);
 			this.Controls.Add(this.m_lblNumDevices);
 			this.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -148,7 +148,7 @@ namespace RenreVio.DeviceMenuItem
 		}
 		#endregion
 
-		private void m_bOK_Click(object sender, System.EventArgs e)
+		private void m_btOK_Click(object sender, System.EventArgs e)
 		{
 			try
 			{

@@ -31,7 +31,7 @@ namespace RenreVio.Controls.TextBoxes
 		}
 		private void InitializeComponent()
 		{
-			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CKT_LongNameTextBox_KeyPress);
+			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CKT_AlphaNumericSpecialTextBox_KeyPress);
 		}
 
 		public Regex CharacterMatch
@@ -55,7 +55,7 @@ namespace RenreVio.Controls.TextBoxes
 		private bool m_bAllowLowerCase = true;
 		#endregion
 
-		private void CKT_LongNameTextBox_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		private void CKT_AlphaNumericSpecialTextBox_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
             // Checked before the regex, so no pattern given to CharacterMatch can let these
             // through.
