@@ -357,14 +357,14 @@ namespace RenreVio
 			else if (newDevice is UserControl &&
 				newDevice is IKT_NonFormDevice)
 			{
-				Form System = ((IKT_NonFormDevice)newDevice).SystemController;
-				if (System != null)
+				Form SystemController = ((IKT_NonFormDevice)newDevice).SystemController;
+				if (SystemController != null)
 				{
-					System.Activated += CheckVisibilityDelegate;
-					System.Deactivate += CheckVisibilityDelegate;
-					System.LocationChanged += CheckVisibilityDelegate;
-					System.Show();
-					System.BringToFront();
+					SystemController.Activated += CheckVisibilityDelegate;
+					SystemController.Deactivate += CheckVisibilityDelegate;
+					SystemController.LocationChanged += CheckVisibilityDelegate;
+					SystemController.Show();
+					SystemController.BringToFront();
 				}
 			}
 
@@ -478,7 +478,7 @@ namespace RenreVio
 		{
 			bool fileOK = false;
 
-			XmlTextReader thePropertyFile1 = null;
+			XmlTextReader thePropertyFile = null;
 
 			if (m_appTheApp != null) ((Form)m_appTheApp).Text = "Loading " + m_sDocumentName;
 			if (m_appTheApp != null) ((Form)m_appTheApp).Enabled = false;
@@ -486,17 +486,17 @@ namespace RenreVio
 			try
 			{
 				// The document name is used as the file path to read.
-				thePropertyFile1 = new XmlTextReader(m_sDocumentName);
-				thePropertyFile1.WhitespaceHandling = WhitespaceHandling.None;
+				thePropertyFile = new XmlTextReader(m_sDocumentName);
+				thePropertyFile.WhitespaceHandling = WhitespaceHandling.None;
 				// With a null resolver, no external DTDs or entities named in the file are fetched
 				// while it is read.
-				thePropertyFile1.XmlResolver = null;
-				thePropertyFile1.Read();
+				thePropertyFile.XmlResolver = null;
+				thePropertyFile.Read();
 			
 				// The first node must be the XML declaration. Otherwise the load stops here with
 				// fileOK false, and the finally block still closes the reader and re-enables the
 				// application.
-				if (thePropertyFile1.NodeType != XmlNodeType.XmlDeclaration)
+				if (thePropertyFile.NodeType != XmlNodeType.XmlDeclaration)
 				{
 					CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, "No XML Declaration Node.  Not a Valid File Type.", "Load File");
 					return fileOK;
@@ -504,22 +504,22 @@ namespace RenreVio
 
 				// This reads the root element. A file with a different root element throws and is
 				// reported by the catch.
-				thePropertyFile1.ReadStartElement("BradeTia");
+				thePropertyFile.ReadStartElement("BradeTia");
 
 				// read the document template section
-				m_baseClassTemplate.ReadXML(thePropertyFile1);
+				m_baseClassTemplate.ReadXML(thePropertyFile);
 				
 				// read the form state data
-				fileOK = m_MyFormState.ReadXML(thePropertyFile1);
+				fileOK = m_MyFormState.ReadXML(thePropertyFile);
 
 				if (fileOK)
 				{
 					// Derived classes read their data after the form state and before the devices,
 					// matching SaveDerived in SaveFile.
-					fileOK = LoadDerived(thePropertyFile1);
+					fileOK = LoadDerived(thePropertyFile);
 					if (fileOK)
 					{
-						fileOK = m_DeviceList.ReadXML(thePropertyFile1);
+						fileOK = m_DeviceList.ReadXML(thePropertyFile);
 					}
 				}
 
@@ -537,25 +537,25 @@ namespace RenreVio
 					}
 					else if (Device is UserControl && Device is IKT_NonFormDevice)
 					{
-						Form System = ((IKT_NonFormDevice)Device).SystemController;
+						Form SystemController = ((IKT_NonFormDevice)Device).SystemController;
 
-						if (System != null)
+						if (SystemController != null)
 						{
-							System.Activated += CheckVisibilityDelegate;
-							System.Deactivate += CheckVisibilityDelegate;
-							System.LocationChanged += CheckVisibilityDelegate;
+							SystemController.Activated += CheckVisibilityDelegate;
+							SystemController.Deactivate += CheckVisibilityDelegate;
+							SystemController.LocationChanged += CheckVisibilityDelegate;
 						}
 					}
 				}
 
 				// read an extra eliment from the stream and throw it away
 				// (</BradeTia>)
-				thePropertyFile1.Read();
+				thePropertyFile.Read();
 
 				// For class versions other than 1 the StrokeGroupManager state is read last.
 				if (m_baseClassTemplate.FileClassVersion != 1)
 				{
-					m_GroupingManager.ReadXML(thePropertyFile1);
+					m_GroupingManager.ReadXML(thePropertyFile);
 				}
 
 				// Both dirty flags are cleared only after OnLoadCompleted, so the state of a
@@ -585,10 +585,10 @@ namespace RenreVio
 			}
 			finally
 			{
-				if (thePropertyFile1 != null)
+				if (thePropertyFile != null)
 				{
-					thePropertyFile1.Close();
-					thePropertyFile1 = null;
+					thePropertyFile.Close();
+					thePropertyFile = null;
 				}
 
 				// The device count is checked in the finally block, so the warning is raised even
@@ -1075,12 +1075,12 @@ namespace RenreVio
 					else if (OldDevice is UserControl &&
 						OldDevice is IKT_NonFormDevice)
 					{
-						Form System = ((IKT_NonFormDevice)OldDevice).SystemController;
-						if (System != null)
+						Form SystemController = ((IKT_NonFormDevice)OldDevice).SystemController;
+						if (SystemController != null)
 						{
-							System.Activated -= CheckVisibilityDelegate;
-							System.Deactivate -= CheckVisibilityDelegate;
-							System.LocationChanged -= CheckVisibilityDelegate;
+							SystemController.Activated -= CheckVisibilityDelegate;
+							SystemController.Deactivate -= CheckVisibilityDelegate;
+							SystemController.LocationChanged -= CheckVisibilityDelegate;
 						}
 					}
 				}
@@ -1199,14 +1199,14 @@ namespace RenreVio
 			else if (newDevice is UserControl &&
 				newDevice is IKT_NonFormDevice)
 			{
-				Form System = ((IKT_NonFormDevice)newDevice).SystemController;
-				if (System != null)
+				Form SystemController = ((IKT_NonFormDevice)newDevice).SystemController;
+				if (SystemController != null)
 				{
-					System.Activated += CheckVisibilityDelegate;
-					System.Deactivate += CheckVisibilityDelegate;
-					System.LocationChanged += CheckVisibilityDelegate;
-					System.Show();
-					System.BringToFront();
+					SystemController.Activated += CheckVisibilityDelegate;
+					SystemController.Deactivate += CheckVisibilityDelegate;
+					SystemController.LocationChanged += CheckVisibilityDelegate;
+					SystemController.Show();
+					SystemController.BringToFront();
 				}
 			}
 
@@ -1244,12 +1244,12 @@ namespace RenreVio
 					else if (OldDevice is UserControl &&
 						OldDevice is IKT_NonFormDevice)
 					{
-						Form System = ((IKT_NonFormDevice)OldDevice).SystemController;
-						if (System != null)
+						Form SystemController = ((IKT_NonFormDevice)OldDevice).SystemController;
+						if (SystemController != null)
 						{
-							System.Activated -= CheckVisibilityDelegate;
-							System.Deactivate -= CheckVisibilityDelegate;
-							System.LocationChanged -= CheckVisibilityDelegate;
+							SystemController.Activated -= CheckVisibilityDelegate;
+							SystemController.Deactivate -= CheckVisibilityDelegate;
+							SystemController.LocationChanged -= CheckVisibilityDelegate;
 						}
 					}
 

@@ -464,7 +464,7 @@ namespace RenreVio
 		/// back when the application is restored or maximized.
 		/// </summary>
 		private Boolean m_OriginallyVisible = true;
-		private System.Windows.Forms.FormWindowState m_OriginallyMinimised = System.Windows.Forms.FormWindowState.Normal;
+		private System.Windows.Forms.FormWindowState m_OriginalWindowState = System.Windows.Forms.FormWindowState.Normal;
 
 		/// <summary>
 		/// Minimized saves the current visibility and state, then hides the form. Normal and
@@ -475,13 +475,13 @@ namespace RenreVio
 			if (System.Windows.Forms.FormWindowState.Normal == newState)
 			{
 				this.Visible = m_OriginallyVisible;
-				this.WindowState = m_OriginallyMinimised;
+				this.WindowState = m_OriginalWindowState;
 				
 			}
 			else if (System.Windows.Forms.FormWindowState.Minimized == newState)
 			{
 				m_OriginallyVisible = this.Visible;
-				m_OriginallyMinimised = this.WindowState;
+				m_OriginalWindowState = this.WindowState;
 				
 				this.Visible = false;
 				this.WindowState = newState;
@@ -489,7 +489,7 @@ namespace RenreVio
 			else if (System.Windows.Forms.FormWindowState.Maximized == newState)
 			{
 				this.Visible = m_OriginallyVisible;
-				this.WindowState = m_OriginallyMinimised;
+				this.WindowState = m_OriginalWindowState;
 			}
 		}
 
@@ -545,11 +545,11 @@ namespace RenreVio
                 // state for the next application restore.
                 if (System.Windows.Forms.FormWindowState.Minimized == this.WindowState)
                 {
-                    m_OriginallyMinimised = System.Windows.Forms.FormWindowState.Minimized;
+                    m_OriginalWindowState = System.Windows.Forms.FormWindowState.Minimized;
                 }
                 else if (System.Windows.Forms.FormWindowState.Normal == this.WindowState)
                 {
-                    m_OriginallyMinimised = System.Windows.Forms.FormWindowState.Normal;
+                    m_OriginalWindowState = System.Windows.Forms.FormWindowState.Normal;
                 }
             }
             catch
