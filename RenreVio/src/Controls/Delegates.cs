@@ -60,15 +60,3 @@ namespace RenreVio.Controls.Sliders
 		LEFTRIGHT
 	}
 }
-
-namespace RenreVio.Global
-{
-}
-
-namespace RenreVio.Functions
-{
-}
-
-namespace RenreVio.Objects
-{
-}

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
 
-using RenreVio.Objects;
-using RenreVio.Global;
 using RenreVio.Controls.DataGrids;
 
 namespace RenreVio.Controls.DataGrids

@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using RenreVio.Global;
-using RenreVio.Functions;
 
 namespace RenreVio.Controls.FastNavBar
 {

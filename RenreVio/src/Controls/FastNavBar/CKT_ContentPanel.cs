@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using RenreVio.Global;
-using RenreVio.Functions;
 
 namespace RenreVio.Controls.FastNavBar
 {

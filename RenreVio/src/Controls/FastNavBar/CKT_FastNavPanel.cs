@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using RenreVio.Global;
-using RenreVio.Functions;
 
 namespace RenreVio.Controls.FastNavBar
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using RenreVio.Global;
-using RenreVio.Functions;
 
 namespace RenreVio.Controls.FastNavBar
 {
