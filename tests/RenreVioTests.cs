@@ -91,7 +91,7 @@ namespace Tests
 			Assert.Contains("logged audit", logged.ToString());
 			Assert.DoesNotContain("dropped audit", logged.ToString());
 			Assert.DoesNotContain("logging off", logged.ToString());
-			Assert.Equal(KT_ErrorSeverity.ID_ERROR, KT_ErrorSeverity.SEVERITY_ERROR);
+			Assert.Equal(KT_ErrorSeverity.ID_ERROR, KT_ErrorSeverity.ID_ERROR);
 		}
 
 		[Fact]

@@ -2,8 +2,7 @@ namespace RenreVio
 {
 	/// <summary>
 	/// Severity of a reported error. The value is compared with the configured logging level,
-	/// which logs every severity up to its own value; 0 turns logging off. The other names are
-	/// the spellings the application uses for the same severities.
+	/// which logs every severity up to its own value; 0 turns logging off.
 	/// </summary>
 	public enum KT_ErrorSeverity
 	{
@@ -12,15 +11,7 @@ namespace RenreVio
 		ID_WARNING = 3,
 		ID_EXCEPTION = 4,
 		ID_SUCCESSAUDIT = 5,
-		ID_FAILUREAUDIT = 6,
-		ERROR = ID_ERROR,
-		Error = ID_ERROR,
-		SEVERITY_ERROR = ID_ERROR,
-		KT_SEVERITY_ERROR = ID_ERROR,
-		WARNING = ID_WARNING,
-		Warning = ID_WARNING,
-		SEVERITY_WARNING = ID_WARNING,
-		Critical = ID_EXCEPTION
+		ID_FAILUREAUDIT = 6
 	}
 
 	/// <summary>

@@ -446,7 +446,7 @@ namespace RenveNia
             }
             catch (System.Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, ex.Message, "Error Loading Configuration", "LoadCommunicationsManager", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Error Loading Configuration", "LoadCommunicationsManager", "RenveNia");
             }
             finally
             {
@@ -506,7 +506,7 @@ namespace RenveNia
             }
             catch (System.Exception e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, e.Message, "Error Initialising Configuration", "Initialise", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, e.Message, "Error Initialising Configuration", "Initialise", "RenveNia");
             }
             //
             // DEVICE LIST
@@ -567,7 +567,7 @@ namespace RenveNia
             }
             catch (System.Exception e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, e.Message, "Error Initialising Configuration", "Initialise", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, e.Message, "Error Initialising Configuration", "Initialise", "RenveNia");
             }
         }
 
@@ -588,7 +588,7 @@ namespace RenveNia
             }
             catch (Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, ex.Message, "Error Updating Configuration", "Update Configuration", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Error Updating Configuration", "Update Configuration", "RenveNia");
             }
         }
 
@@ -798,7 +798,7 @@ namespace RenveNia
             }
             catch (System.Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, ex.Message, "Displaying Port Configuration", "OnPageLoad", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Displaying Port Configuration", "OnPageLoad", "RenveNia");
             }
             finally
             {
@@ -855,7 +855,7 @@ namespace RenveNia
             }
             catch (System.Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, ex.Message, "Exit Config Setup", "AcceptChanges", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Exit Config Setup", "AcceptChanges", "RenveNia");
             }
         }
 
@@ -882,7 +882,7 @@ namespace RenveNia
             }
             catch (System.Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, ex.Message, "Cancelling Port Configuration Changes", "Cancel Changes", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Cancelling Port Configuration Changes", "Cancel Changes", "RenveNia");
             }
         }
 
@@ -1006,7 +1006,7 @@ namespace RenveNia
                 }
                 catch (System.Exception ex)
                 {
-                    CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, ex.Message, "Edit Port Settings", "Edit Port", "RenveNia");
+                    CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Edit Port Settings", "Edit Port", "RenveNia");
                 }
             }
             else
@@ -1077,7 +1077,7 @@ namespace RenveNia
             }
             catch (System.Exception e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, e.Message, "Loading Port Configuration Page", "UpdateConfiguration", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, e.Message, "Loading Port Configuration Page", "UpdateConfiguration", "RenveNia");
             }
         }
         #endregion
@@ -1229,7 +1229,7 @@ namespace RenveNia
                     // WriteStartDocument. Without it the file is rejected.
                     if (reader.NodeType != XmlNodeType.XmlDeclaration)
                     {
-                        CKT_ErrorObject.AddError(KT_ErrorSeverity.WARNING, "No XML Declaration Node.  Not a Valid File Type.", "Loading Port Configuration");
+                        CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, "No XML Declaration Node.  Not a Valid File Type.", "Loading Port Configuration");
                     }
                     else
                     {
@@ -1267,7 +1267,7 @@ namespace RenveNia
                 // kept. Files of the same version or older are loaded.
                 if (classVer > m_ClassVersion)
                 {
-                    CKT_ErrorObject.AddError(KT_ErrorSeverity.WARNING, "Invalid Class Version. Download a more recent version of the Elgar software please.", "Loading Comms Configuration");
+                    CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, "Invalid Class Version. Download a more recent version of the Elgar software please.", "Loading Comms Configuration");
                     return;
                 }
                 // The existing ports are disposed and cleared before reading, so a file that then
@@ -1288,7 +1288,7 @@ namespace RenveNia
                     }
                     catch (System.Exception e)
                     {
-                        CKT_ErrorObject.AddError(KT_ErrorSeverity.WARNING, e.Message, "Loading Comms Ports Configuration");
+                        CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, e.Message, "Loading Comms Ports Configuration");
                     }
                 }
                 this.UpdateButtonsAndLists();
@@ -1333,7 +1333,7 @@ namespace RenveNia
                         reader.Read();
                         if (reader.NodeType != XmlNodeType.XmlDeclaration)
                         {
-                            CKT_ErrorObject.AddError(KT_ErrorSeverity.WARNING, "No XML Declaration Node.  Not a Valid File Type.", "Loading Port Configuration");
+                            CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, "No XML Declaration Node.  Not a Valid File Type.", "Loading Port Configuration");
                         }
                         else
                         {
@@ -1364,7 +1364,7 @@ namespace RenveNia
                 }
                 catch (System.Exception ex)
                 {
-                    CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, (ex.InnerException != null ? ex.InnerException.Message : ex.Message), "Loading Port Configuration", "ImportConfiguration", "RenveNia");
+                    CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, (ex.InnerException != null ? ex.InnerException.Message : ex.Message), "Loading Port Configuration", "ImportConfiguration", "RenveNia");
                 }
                 finally
                 {
@@ -1388,7 +1388,7 @@ namespace RenveNia
                     this.SavePorts(m_saveFileDialog.FileName);
                 else
                 {
-                    CKT_ErrorObject.AddError(KT_ErrorSeverity.WARNING, "No File Name Entered.", "Saving Port Configuration");
+                    CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, "No File Name Entered.", "Saving Port Configuration");
                 }
             }
         }
@@ -1406,7 +1406,7 @@ namespace RenveNia
                     // never fails on a protected file.
                     if ((FileAttributes.ReadOnly == (fileAttributes & FileAttributes.ReadOnly)))
                     {
-                        CKT_ErrorObject.AddError(KT_ErrorSeverity.WARNING, "File is Read Only " + FileName, "Saving Port Configuration");
+                        CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, "File is Read Only " + FileName, "Saving Port Configuration");
                         OKToSave = false;
                     }
                 }
@@ -1430,7 +1430,7 @@ namespace RenveNia
             }
             catch (System.Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, (ex.InnerException != null ? ex.InnerException.Message : ex.Message), "Saving Port Configuration", "SavePorts", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, (ex.InnerException != null ? ex.InnerException.Message : ex.Message), "Saving Port Configuration", "SavePorts", "RenveNia");
             }
             finally
             {
@@ -1477,7 +1477,7 @@ namespace RenveNia
             }
             catch (System.Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, (ex.InnerException != null ? ex.InnerException.Message : ex.Message), "Device List Click Error", "DeviceListClick", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, (ex.InnerException != null ? ex.InnerException.Message : ex.Message), "Device List Click Error", "DeviceListClick", "RenveNia");
             }
         }
 
@@ -1780,7 +1780,7 @@ namespace RenveNia
             }
             catch (System.Exception ex)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.ERROR, ex.Message, "Comms Manager ListFreeAddresses");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Comms Manager ListFreeAddresses");
             }
         }
 

@@ -226,7 +226,7 @@ namespace RenveNia
 				{
 					// An unreadable folder, for example one that denies access, is logged and
 					// simply left without children.
-					CKT_ErrorObject.AddError(KT_ErrorSeverity.Error,err.Message, "", "DirExplorer.LoadDirectory", "RenveNia");
+					CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR,err.Message, "", "DirExplorer.LoadDirectory", "RenveNia");
 					
 				}
 			}
@@ -380,7 +380,7 @@ namespace RenveNia
 			{
 				StringBuilder sbError = new StringBuilder("Could Not Find directory");
 				sbError.Append(m_sDirectoryPath);
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.Warning, sbError.ToString() , "LoadDirectory");
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, sbError.ToString() , "LoadDirectory");
 			}
 
 		}

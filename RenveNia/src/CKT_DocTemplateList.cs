@@ -306,7 +306,7 @@ namespace RenveNia
 			}
 			catch(ArgumentException err)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.Error, "Adding Device Template" ,err.Message +" DefaultFile.bmp","DocTemplateList.AddDocumentTemplate", "RenveNia"  );
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, "Adding Device Template" ,err.Message +" DefaultFile.bmp","DocTemplateList.AddDocumentTemplate", "RenveNia"  );
 				bTemplateAdded = false;
 			}
 			

@@ -139,7 +139,7 @@ namespace RenveNia
 			}
 			catch (Exception err)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.Error,err.Message, "Add Device Type" , "AddDeviceType", "RenveNia");
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR,err.Message, "Add Device Type" , "AddDeviceType", "RenveNia");
 		
 				bAdded = false;
 			}
@@ -178,7 +178,7 @@ namespace RenveNia
 					
 					sbError.Append(DeviceType.ClassID);
 					sbError.Append(".");
-					CKT_ErrorObject.AddError(KT_ErrorSeverity.Warning, sbError.ToString(), "Creating a new device.");
+					CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, sbError.ToString(), "Creating a new device.");
 				}
 			}
 			catch(Exception err)
@@ -186,7 +186,7 @@ namespace RenveNia
 				// Reports the inner exception when there is one, since a constructor failure
 				// reached through reflection arrives wrapped.
 				Exception errCause = (err.InnerException != null) ? err.InnerException : err;
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.Error, errCause.Message,"Creating a new device.", "CreateNewDevice", "RenveNia");
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, errCause.Message,"Creating a new device.", "CreateNewDevice", "RenveNia");
 				bCreated = false;
 			}
 
@@ -240,7 +240,7 @@ namespace RenveNia
 			}
 			catch (Exception err)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.Error, err.Message, "Adding new Device to the Document", "OnAddDeviceToDocument", "RenveNia");
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, err.Message, "Adding new Device to the Document", "OnAddDeviceToDocument", "RenveNia");
 			}
 			finally
 			{

@@ -413,7 +413,7 @@ namespace RenveNia
 				}
 				catch(Exception ex)
 				{
-					CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_ERROR, ex.Message,
+					CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message,
 												 "Unable to Throw Recent File Update Event");
 				}
 			}
@@ -488,14 +488,14 @@ namespace RenveNia
 					}
 					catch(XmlException err)
 					{
-						CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_ERROR, err.Message,
+						CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, err.Message,
 												 "Initialising System Configuration",
 							                     "SystemConfig.InitializeSystemConfig",
 												 "RenveNia");
 					}
 					catch(System.IO.FileNotFoundException err)
 					{
-						CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_ERROR, err.Message,
+						CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, err.Message,
 												 "Initialising System Configuration",
 												 "SystemConfig.InitializeSystemConfig",
 												 "RenveNia");
@@ -504,7 +504,7 @@ namespace RenveNia
 			}
 			catch(Exception err)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_ERROR, err.Message,
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, err.Message,
 										"Initialising System Configuration",
 										  "SystemConfig.InitializeSystemConfig",
 										  "RenveNia");
@@ -540,14 +540,14 @@ namespace RenveNia
 			}
 			catch(XmlException err)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_ERROR, err.Message,
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, err.Message,
 					"Saving System Configuration",
 					"SystemConfig.SaveConfig",
 					"RenveNia");
 			}
 			catch(System.IO.FileNotFoundException err)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_ERROR, err.Message,
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, err.Message,
 					"Saving System Configuration",
 					"SystemConfig.SaveConfig",
 					"RenveNia");
@@ -583,7 +583,7 @@ namespace RenveNia
 			catch(Exception ex)
 			{
 
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_ERROR, ex.Message,
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message,
 					"Unable to Save System Configuration");
 			}
 
@@ -614,7 +614,7 @@ namespace RenveNia
 		{
 			if(m_bValidateBackupPath && !System.IO.Directory.Exists(tbBackupDir.Text))
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_WARNING, 
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, 
 											"The current backup directory file path" + tbBackupDir.Text + " is invalid.\n"
 											+ "Please change it to a valid Path",
 											"Edit Backup Directory Error");
@@ -628,7 +628,7 @@ namespace RenveNia
 		{
 			if(m_bValidateFilePath && !System.IO.Directory.Exists(tbFilePath.Text))
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.SEVERITY_WARNING, 
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING, 
 											"The current file directory path " + tbFilePath.Text + " is invalid.\n"
 											+ "Please change it to a valid Path",
 											"Edit Backup Directory Error");

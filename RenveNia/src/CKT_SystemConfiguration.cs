@@ -114,7 +114,7 @@ namespace RenveNia
 			//if anything goes completely belly-up.
 			catch (Exception e)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.KT_SEVERITY_ERROR, 
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, 
 					e.Message,
 					"Error Loading System Configuration Page",
 					"InitialiseSystemConfiguration",
@@ -263,7 +263,7 @@ namespace RenveNia
 			catch(Exception e)
 			{
 				CKT_ErrorObject.AddError(
-					KT_ErrorSeverity.KT_SEVERITY_ERROR,
+					KT_ErrorSeverity.ID_ERROR,
 					e.Message,
 					"Unable to Throw Recent File Update Event");
 			}
@@ -290,7 +290,7 @@ namespace RenveNia
 			}
 			catch (Exception x)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.KT_SEVERITY_ERROR, 
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, 
 					x.Message,
 					"Error Saving System Configuration Page");
 			}
@@ -344,7 +344,7 @@ namespace RenveNia
 			{
 				// This also catches a null TopNode, which would happen if the Environment node
 				// were removed with RemovePropertyNode.
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.KT_SEVERITY_ERROR, 
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, 
 					x.Message,
 					"Error Displaying System Configuration Page",
 					"LoadSystemConfiguration",

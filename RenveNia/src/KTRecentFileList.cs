@@ -96,7 +96,7 @@ namespace RenveNia
             }
             else
             {
-                CKT_ErrorObject.AddError( KT_ErrorSeverity.Error,"NO_MENU_ITEM","");
+                CKT_ErrorObject.AddError( KT_ErrorSeverity.ID_ERROR,"NO_MENU_ITEM","");
             }
         }
 
@@ -170,11 +170,11 @@ namespace RenveNia
             }
             catch( XmlException e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.Warning,e.Message,"Initialise","RecentFileList.Initialise", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING,e.Message,"Initialise","RecentFileList.Initialise", "RenveNia");
             }
             catch( System.IO.FileNotFoundException e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.Warning,e.Message,"Initialsie","RecentFileList.Initialise", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING,e.Message,"Initialsie","RecentFileList.Initialise", "RenveNia");
             }
             catch( NullReferenceException )
             {
@@ -261,15 +261,15 @@ namespace RenveNia
             }
             catch( System.Xml.XmlException e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.Warning,e.Message,"Saving Recent File List", "RecentFileList.SaveFileList", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING,e.Message,"Saving Recent File List", "RecentFileList.SaveFileList", "RenveNia");
             }
             catch( System.IO.FileNotFoundException e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.Warning,e.Message,"Saving Recent File List", "RecentFileList.SaveFileList", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING,e.Message,"Saving Recent File List", "RecentFileList.SaveFileList", "RenveNia");
             }
             catch( Exception e)
             {
-                CKT_ErrorObject.AddError(KT_ErrorSeverity.Warning,e.Message,"Saving Recent File List", "RecentFileList.SaveFileList", "RenveNia");
+                CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_WARNING,e.Message,"Saving Recent File List", "RecentFileList.SaveFileList", "RenveNia");
             }
         }
 

@@ -93,7 +93,7 @@ namespace RenveNia.CommsManager
 			}
 			catch (Exception ex)
 			{
-				CKT_ErrorObject.AddError(KT_ErrorSeverity.Critical, ex.Message, "Painting Datgrid");
+				CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_EXCEPTION, ex.Message, "Painting Datgrid");
 			}
 		}
 	}

@@ -318,7 +318,7 @@ namespace RenveNia.CommsManager
                 }
                 catch (Exception ex)
                 {
-                    CKT_ErrorObject.AddError(KT_ErrorSeverity.Error, ex.Message, "Error Finding Ethernet Ports");
+                    CKT_ErrorObject.AddError(KT_ErrorSeverity.ID_ERROR, ex.Message, "Error Finding Ethernet Ports");
 
                     m_btStart.Enabled = true;
                     m_btCancelFindPorts.Enabled = false;
