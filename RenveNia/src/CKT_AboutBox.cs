@@ -14,7 +14,7 @@ using RenreVio;
 namespace RenveNia
 {
     /// <summary>
-    /// Summary description for CfrmAboutBox.
+    /// Summary description for CKT_AboutBox.
     /// </summary>
     /// <remarks>About box that is brought up when the help-about 
     /// or splash-screen is activated.
@@ -209,7 +209,7 @@ namespace RenveNia
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "About Box";
-            this.Load += new System.EventHandler(this.CfrmAboutBox_Load);
+            this.Load += new System.EventHandler(this.CKT_AboutBox_Load);
             this.ResumeLayout(false);
 
         }
@@ -255,7 +255,7 @@ namespace RenveNia
         /// </summary>
         /// <param name="sender">Methodology required by event handlers.</param>
         /// <param name="e">Methodology required by event handlers.</param>
-        private void CfrmAboutBox_Load(object sender, System.EventArgs e)
+        private void CKT_AboutBox_Load(object sender, System.EventArgs e)
         {
             //Construct the  path and file name for Norbevia
             StringBuilder sb = new StringBuilder(m_appTheApp.ApplicationDirectory);
@@ -346,19 +346,19 @@ namespace RenveNia
             }
             stmTitleImage.Close();
             stmTitleImage = null; //remove the reference to the stream as it takes a lot of memory to keep it open.
-        }//CfrmAboutBox_Load
+        }//CKT_AboutBox_Load
         #endregion /* Form Control Handlers */
 
         #region utility methods
         /// <summary>
         /// Internal procedure to load the Add-Ins into the list box.
         /// </summary>
-        private void LoadFileInfoBox(ArrayList arrAdins)
+        private void LoadFileInfoBox(ArrayList arrAddIns)
         {
-            if(null != arrAdins) 
+            if(null != arrAddIns) 
             {
                 string strSeperator = " ";
-                foreach (FileVersionInfo fviFileInfo in arrAdins)
+                foreach (FileVersionInfo fviFileInfo in arrAddIns)
                 {
                     StringBuilder sbFileInfo = new StringBuilder(fviFileInfo.InternalName);
                     sbFileInfo.Append("     Version number: ");

@@ -227,15 +227,15 @@ namespace RenveNia
 			get
 			{
 				//Create an array list for all the file VersionInfos from the KIT Comps.
-				ArrayList arrAdins = new ArrayList();
+				ArrayList arrAddIns = new ArrayList();
 				//Step through the addin collection.
 				foreach (IKT_AddIn objAddin in m_AddinList)
 				{
 					//Add the Addin FileVersionInfo to the Collection.
-					arrAdins.Add(objAddin.fviFileInfo);
+					arrAddIns.Add(objAddin.fviFileInfo);
 				}
 				// A new list is built on each call, one entry per connected add-in, in load order.
-				return arrAdins;
+				return arrAddIns;
 			}//get
 		}//FileVersionInfos
 

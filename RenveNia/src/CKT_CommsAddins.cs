@@ -104,7 +104,7 @@ namespace RenveNia
 											// IKT_CommsManagerSetUp, and that row is then reported
 											// and skipped.
 											comms.theApplication = this.theApplication;
-											comms.theCommsManager = (RenreVio.IKT_CommsManagerSetUp)this.theCommsManager;
+											comms.theCommsManager = this.theCommsManager;
 											comms.Connect();
 											m_CommsAddinList.Add(comms);
 										}

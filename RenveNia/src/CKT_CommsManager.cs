@@ -1339,12 +1339,12 @@ namespace RenveNia
                         {
                             LoadCommsManager(reader);
                         }
-                        System.Windows.Forms.Cursor delay = System.Windows.Forms.Cursor.Current;
+                        System.Windows.Forms.Cursor crCursor = System.Windows.Forms.Cursor.Current;
                         // Pending UI messages are pumped before detection, and the cursor is
                         // restored afterwards because DoEvents can reset it.
                         Application.DoEvents();
-                        System.Windows.Forms.Cursor.Current = delay;
-                        delay = null;
+                        System.Windows.Forms.Cursor.Current = crCursor;
+                        crCursor = null;
                         FindDevices(false);
                         if (m_arrDeviceList.Count > 0)
                         {

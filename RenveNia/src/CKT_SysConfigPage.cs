@@ -26,7 +26,7 @@ namespace RenveNia
 
 
 		
-		private short m_sMaxRecentFileList ;
+		private short m_nMaxRecentFileList ;
 			
 		private RenreVio.IKT_Application m_appTheApp;
 		private System.Windows.Forms.Label label1;
@@ -299,7 +299,7 @@ namespace RenveNia
 			tbFilePath.Text = m_strFilePath;
 			tbBackupDir.Text = m_strBackupPath;
 			chkLoadLastFile.Checked = m_bUseLastFile;
-			domRecentFileList.SelectedIndex = domRecentFileList.Items.IndexOf(m_sMaxRecentFileList.ToString());
+			domRecentFileList.SelectedIndex = domRecentFileList.Items.IndexOf(m_nMaxRecentFileList.ToString());
 			m_bRecentFileListChanged = false;
 		}
 
@@ -397,7 +397,7 @@ namespace RenveNia
 			get
 			{
 				// Return the value of the max Recent File List
-				return m_sMaxRecentFileList;
+				return m_nMaxRecentFileList;
 
 			}
 
@@ -406,7 +406,7 @@ namespace RenveNia
 				// Set the Maxium Number of Recent Files
 				try
 				{
-					m_sMaxRecentFileList = value;
+					m_nMaxRecentFileList = value;
 					if(null != OnRecentFileCountChanged )
 						OnRecentFileCountChanged(); // Raise recent file list has changed event
 
@@ -444,10 +444,10 @@ namespace RenveNia
 						m_strFilePath = cfgRow["FilePath"].ToString();
 						m_strBackupPath = cfgRow["BackupPath"].ToString();
 						m_bUseLastFile = Convert.ToBoolean(cfgRow["UseList"].ToString());
-						m_sMaxRecentFileList = Convert.ToInt16(cfgRow["MaxRecentFileList"].ToString());
+						m_nMaxRecentFileList = Convert.ToInt16(cfgRow["MaxRecentFileList"].ToString());
 						
-						if (domRecentFileList.Items.Contains(m_sMaxRecentFileList.ToString()))
-							domRecentFileList.SelectedItem = m_sMaxRecentFileList.ToString();
+						if (domRecentFileList.Items.Contains(m_nMaxRecentFileList.ToString()))
+							domRecentFileList.SelectedItem = m_nMaxRecentFileList.ToString();
 						else
 							domRecentFileList.SelectedIndex = 0;
 						
@@ -530,8 +530,8 @@ namespace RenveNia
 						cfgRow["FilePath"] = m_strFilePath.ToString();
 						cfgRow["BackupPath"] = m_strBackupPath.ToString();
 						cfgRow["UseList"] = m_bUseLastFile.ToString();
-						cfgRow["MaxRecentFileList"] = m_sMaxRecentFileList.ToString();
-						m_sMaxRecentFileList = Convert.ToInt16(cfgRow["MaxRecentFileList"].ToString());
+						cfgRow["MaxRecentFileList"] = m_nMaxRecentFileList.ToString();
+						m_nMaxRecentFileList = Convert.ToInt16(cfgRow["MaxRecentFileList"].ToString());
 						cfgRow.AcceptChanges();
 					}
 					cfgFile.AcceptChanges();
@@ -567,7 +567,7 @@ namespace RenveNia
 				m_strFilePath = tbFilePath.Text ;
 				m_strBackupPath = tbBackupDir.Text ;
 				m_bUseLastFile = chkLoadLastFile.Checked ;
-				m_sMaxRecentFileList = Convert.ToInt16(domRecentFileList.SelectedItem);
+				m_nMaxRecentFileList = Convert.ToInt16(domRecentFileList.SelectedItem);
 
 				// Update the Recent File List
 				if(m_bRecentFileListChanged)
